@@ -1,0 +1,225 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using DG.Tweening;
+
+public class AllControl : MonoBehaviour
+{
+    /// <summary>
+    /// Pages of the year, month and day pickers; each one holds a "Text" template child that is
+    /// cloned once per entry.
+    /// </summary>
+    public ScrollTool.FScrollPage m_Year;   //年翻页
+    public ScrollTool.FScrollPage m_Month;  //月翻页
+    public ScrollTool.FScrollPage m_Day;    //日翻页
+
+    private int Curyear = 0;         //当前年
+    private int Curmonth = 0;        //当前月
+    private int CurDay = 0;          //当前日
+    public float size;
+    private System.Action<string> action; //回调
+    /// <summary>
+    /// 实例化默认时间
+    /// </summary>
+    /// <param name="_y">年</param>
+    /// <param name="_m">月</param>
+    /// <param name="_d">日</param>
+    public void show(int _y, int _m, int _d,Action<string> _action)
+    {
+        ControlYear(_y);
+        ControlMonth(_m, _d);
+        action = _action;
+    }
+    /// <summary>
+    /// Picker labels carry a 年/月/日 suffix that has to be stripped before int.Parse; text that is
+    /// not numeric throws.
+    /// </summary>
+    public void SetYear(string _str)
+    {
+        _str = _str.Replace("年", "");
+        
+        Curyear = int.Parse(_str);
+        // Changing the year or month rebuilds the day list, so February of a leap year gets its
+        // 29th day.
+        ControlDay(Curyear, Curmonth);
+    }
+    public void SetMonth(string _str)
+    {
+        _str = _str.Replace("月", "");
+        Curmonth = int.Parse(_str);
+        ControlDay(Curyear, Curmonth);
+    }
+    public void SetDay(string _str)
+    {
+        _str = _str.Replace("日", "");
+        CurDay = int.Parse(_str);
+    }
+
+    public void ControlYear(int _Curyear)
+    {
+        // The template child is destroyed after cloning, so this block only runs the first time;
+        // later calls do nothing and leave Curyear unchanged.
+        if (m_Year.transform.Find("Text"))
+        {
+            GameObject obj = m_Year.transform.Find("Text").gameObject;
+            for (int i = 0; i < 10; i++)
+            {
+                Instantiate(obj, m_Year.transform).GetComponent<Text>().text = (DateTime.Now.Year + i).ToString() + "年";
+            }
+            DestroyImmediate(obj);
+            // Items are ordered from the current year, so item index = offset, and year = this
+            // year + offset; e.g. offset 2 in 2024 selects 2026.
+            int year = DateTime.Now.Year + _Curyear;
+            m_Year.Init(year, 0);
+            // Curyear keeps the offset that was passed in, not the calendar year; SetYear later
+            // replaces it with the parsed full year.
+            Curyear = _Curyear;
+        }
+
+    }
+
+    public void ControlMonth(int _CurMonth, int _day)
+    {
+        if (m_Month.transform.Find("Text"))
+        {
+            GameObject obj = m_Month.transform.Find("Text").gameObject;
+            for (int i = 0; i < 12; i++)
+            {
+                Instantiate(obj, m_Month.transform).GetComponent<Text>().text = (i + 1).ToString() + "月";
+            }
+            DestroyImmediate(obj);
+            
+            // Month items are 0-based indices: month 3 is item 2.
+            m_Month.Init(_CurMonth - 1, 0);
+            Curmonth = _CurMonth;
+            ControlDay(Curyear, Curmonth, _day);
+        }
+    }
+
+    /// <summary>
+    /// Makes the number of visible day items match DaysInMonth: it clones extra items when the list
+    /// is shorter and hides or re-shows trailing items when it is longer. Passing day = 0 keeps the
+    /// current selection.
+    /// </summary>
+    public void ControlDay(int year, int month, int day = 0)
+    {
+        int days = System.DateTime.DaysInMonth(year, month);
+        int num = m_Day.transform.childCount;
+        int num2 = num;
+        for (int j = 0; j < m_Day.transform.childCount; j++)
+        {
+            if (!m_Day.transform.GetChild(j).gameObject.activeSelf)
+            {
+                num2--;
+            }
+        }
+        int a = days - num;
+        // If only one child exists it is the unfilled template, so every day is cloned from it and
+        // the template is then destroyed; e.g. 31 days with 1 child gives a = 31.
+        if (num == 1)
+        {
+            a++;
+        }
+        float m_y = m_Day.transform.GetChild(0).localPosition.y;
+
+        if (a > 0)
+        {
+            GameObject obj = m_Day.transform.GetChild(0).gameObject;
+            int tcount = num;
+            if (num == 1)
+            {
+                tcount--;
+            }
+            for (int i = 0; i < a; i++)
+            {
+                Instantiate(obj, m_Day.transform).GetComponent<Text>().text = (i + 1 + tcount).ToString() + "日";
+            }
+            if (num == 1)
+            {
+                DestroyImmediate(obj);
+            }
+        }
+        else
+        {
+            // num2 counts only the active items; a positive difference re-enables hidden items, a
+            // negative one hides items from the end.
+            var num3 = days - num2;
+            if ((days - num2) >= 0)
+            {
+                for (var i = 0; i < num3; i++)
+                {
+                    m_Day.transform.GetChild(num2 + i).gameObject.SetActive(true);
+                }
+            }
+            else
+            {
+                num3 = Mathf.Abs(num3);
+                bool tempnum = false;
+                for (var i = 0; i < num3; i++)
+                {
+                    // If the selected day is hidden, for example the 31st when switching to a
+                    // 30-day month, the selection moves to the last day still visible and the
+                    // scroll offset is moved back by num3 * size.
+                    if (m_Day.NowItemID == (num2 - 1) - i)
+                    {
+                        tempnum = true;
+                    }
+                    m_Day.transform.GetChild((num2 - 1) - i).gameObject.SetActive(false);
+                }
+                if (tempnum)
+                {
+                    string newStr = m_Day.transform.GetChild((num2 - 1) - num3).GetComponent<Text>().text;
+                    newStr = newStr.Replace("日", "");
+                    m_Day.NowItemID = int.Parse(newStr) - 1;
+                    m_y -= num3 * size;
+                }
+            }
+        }
+
+        // An explicit day always wins over the adjusted selection.
+        if (day != 0)
+        {
+            m_Day.NowItemID = day - 1;
+        }
+        CurDay = m_Day.NowItemID + 1;
+        m_Day.Init(m_Day.NowItemID, m_y);
+    }
+
+    /// <summary>
+    /// Sends the date as yyyy-MM-dd with a zero-padded month and day, e.g. 2024-03-07.
+    /// </summary>
+    public void confirmButton()
+    {
+
+        string tempMonth = Curmonth.ToString();
+        string tempDay = CurDay.ToString();
+        if (Curmonth < 10)
+        {
+            tempMonth = "0" + Curmonth;
+        }
+        if (CurDay < 10)
+        {
+            tempDay = "0" + CurDay;
+        }
+        if (action!=null)
+        {
+            action.Invoke(Curyear + "-" + tempMonth + "-" + tempDay);
+        }
+        // This age value is computed here and never used or passed on.
+        int age = DateTime.Now.Year - Curyear;
+        if (Curmonth >= DateTime.Now.Month)
+        {
+            if (CurDay >= DateTime.Now.Day)
+            {
+                age -= 1;
+            }
+        }
+        gameObject.SetActive(false);
+    }
+    public void QUxiaoButton()
+    {
+        gameObject.SetActive(false);
+    }
+
+
+}

@@ -1,0 +1,39 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class LoadingController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
+{
+    AssemblyCSharp.Assets.Tool.DownLoadFile downLoadFile = new AssemblyCSharp.Assets.Tool.DownLoadFile();
+
+    private UIType GoToUI;
+    private int ListLength;
+    public Text text;
+
+    public Transform[] circles;
+    public override UIType GetUIType()
+    {
+        return UIType.Loading;
+    }
+
+    public override void Receipt(string eventName, params object[] data)
+    {
+        if (eventName == "DownLoadFile")
+        {
+            text.text = data[0].ToString();
+        }
+    }
+    protected override void OnAwake()
+    {
+        Sequence sequence = DOTween.Sequence();
+        for (int i = 0; i < circles.Length; i++)
+        {
+            sequence.Insert(i * 0.15f, circles[i].DOScale(1.3f, .2f).SetLoops(2, LoopType.Yoyo));
+        }
+        sequence.SetLoops(-1);
+    }
+    protected override void OnLoadData()
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+using AssemblyCSharp.Assets.Tool;
+
+/// <summary>
+/// Empty component with no behaviour.
+/// </summary>
+public class PopupChooseModel : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+    }
+}
