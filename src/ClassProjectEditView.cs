@@ -60,7 +60,7 @@ public class ClassProjectEditView : MonoBehaviour
                 objs1[j].transform.localPosition = new Vector2((j - j1 * 4) * 150, -j1 * 80);
                 if (!string.IsNullOrEmpty(_list[i].studyPlanList[j].taskReadNumber))
                 {
-                    ClassReadData.ClassReadInfo _data = ResourcePool.GetCourse(_list[i].studyPlanList[j].taskReadNumber);
+                    StageData.CourseInfo _data = ResourcePool.GetCourse(_list[i].studyPlanList[j].taskReadNumber);
                     objs1[j].transform.Find("Text").GetComponent<Text>().text = System.Text.RegularExpressions.Regex.Split(_data.readSystemName, "_",
                         System.Text.RegularExpressions.RegexOptions.IgnoreCase)[0];
                 }

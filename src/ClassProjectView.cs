@@ -57,7 +57,7 @@ public class ClassProjectView : MonoBehaviour
                 // Items without one show their plan text.
                 if (!string.IsNullOrEmpty(_list[i].studyPlanList[j].taskReadNumber))
                 {
-                    ClassReadData.ClassReadInfo _data = ResourcePool.GetCourse(_list[i].studyPlanList[j].taskReadNumber);
+                    StageData.CourseInfo _data = ResourcePool.GetCourse(_list[i].studyPlanList[j].taskReadNumber);
                     objs1[j].transform.Find("Text").GetComponent<Text>().text = System.Text.RegularExpressions.Regex.Split(_data.readSystemName, "_",
                         System.Text.RegularExpressions.RegexOptions.IgnoreCase)[0];
                 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using AssemblyCSharp.Assets.MVC;
+using AssemblyCSharp.Assets.Tool;
 using UnityEngine.UI;
 
 public class PopupCommentLevelView : MonoBehaviour

@@ -60,7 +60,7 @@ public class ReportDetailController : BaseUI<UIType>
             _files = new List<FileInfoData>();
         }
         // Previous downloads are cleared before the new audio is fetched.
-        DownLoad.SystemIO.RemoveDirectory(ResourcePool.GetDownLoadFileDirectory("RecordWav"));
+        AssemblyCSharp.Assets.Tool.DownLoad.SystemIO.RemoveDirectory(ResourcePool.GetDownLoadFileDirectory("RecordWav"));
         int _dlNum = 0;
         float _pro = 0;
         Singleton<WWWJson>.Instance.WWWGetJson<DetailData>(GetUIType(), NetWork.Detail,

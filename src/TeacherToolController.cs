@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using AssemblyCSharp.Assets.MVC;
+using AssemblyCSharp.Assets.Tool;
 using AssemblyCSharp.Assets.Tool.DownLoad;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,6 +5,14 @@ namespace AssemblyCSharp.Assets.MVC
 {
     public class UIManager : BaseManager<UIType>
     {
+        /// <summary>
+        /// UIManager.Instance 与 Singleton&lt;UIManager&gt;.Instance 为同一个管理器
+        /// </summary>
+        public static new UIManager Instance
+        {
+            get { return Singleton<UIManager>.Instance; }
+        }
+
         public List<GameObject> GetAll()
         {
             return GetTAll();

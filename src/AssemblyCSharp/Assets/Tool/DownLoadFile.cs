@@ -38,7 +38,7 @@ namespace AssemblyCSharp.Assets.Tool
             stPool.Clear();
             progress = _progress;
             Complete = _complete;
-            SystemIO.SaveFile(ResourcePool.GetDownLoadFileDirectory(id));
+            SystemIO.SaveDirectory(ResourcePool.GetDownLoadFileDirectory(id));
             if (!string.IsNullOrEmpty(downPath))
             {
                 if (!ResourcePool.downReqMap.ContainsKey(downPath))
@@ -86,7 +86,7 @@ namespace AssemblyCSharp.Assets.Tool
             {
                 if (!string.IsNullOrEmpty(paths[i].webPath))
                 {
-                    SystemIO.SaveFile(ResourcePool.GetDownLoadFileDirectory(paths[i].id));
+                    SystemIO.SaveDirectory(ResourcePool.GetDownLoadFileDirectory(paths[i].id));
                     // Paths already in progress are skipped here, and no waiting callback is
                     // registered for them.
                     if (!ResourcePool.downReqMap.ContainsKey(paths[i].webPath))
