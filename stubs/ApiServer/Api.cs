@@ -82,6 +82,8 @@ static class Api
                     var tok = r.H.Request.Headers.Authorization.ToString().Trim();
                     if (tok.StartsWith("Bearer ")) tok = tok[7..];
                     if (!Tokens.TryGetValue(tok, out var uid) || (r.Me = Staff(uid)) == null) throw new Refuse("登录状态已过期，请重新登录", 401);
+                    int org = r.I("organizationId");
+                    if (org > 0 && !r.Me.grants.Any(g => g.open && (g.org == org || g.role == "admin"))) throw new Refuse("没有权限访问该机构的数据，请联系管理员", 403);
                 }
                 res = f(r);
             }
@@ -596,6 +598,7 @@ static class Api
         var type = r.S("planType") == "" ? "work" : r.S("planType");
         var read = r.S("taskReadNumber");
         Need(type != "work" || D.Read(read) != null, "课程不存在");
+        Need(type != "work" || !D.plans.Any(p => p.cls == c.id && p.read == read), "该课程已在计划中");
         Need(r.S("planText") != "" || read != "", "请填写计划内容");
         NewPlan(c, type, r.S("planText") == "" ? "作业" : r.S("planText"), r.I("planUnit", 1), read);
         return Ok("添加成功");

@@ -58,7 +58,8 @@ class Req
         if (ct.Contains("multipart", StringComparison.OrdinalIgnoreCase) && bm.Success) Multipart(body, bm.Groups[1].Value.Trim());
         else if (ct.Contains("urlencoded", StringComparison.OrdinalIgnoreCase))
             foreach (var kv in Pairs(Encoding.UTF8.GetString(body), true)) F.TryAdd(kv.Key, kv.Value);
-        else try { J = JsonDocument.Parse(body).RootElement; } catch { }
+        else try { J = JsonDocument.Parse(body).RootElement; }
+            catch { foreach (var kv in Pairs(Encoding.UTF8.GetString(body), true)) F.TryAdd(kv.Key, kv.Value); }
     }
 
     static IEnumerable<KeyValuePair<string, string>> Pairs(string s, bool plus)
