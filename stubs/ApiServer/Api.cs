@@ -206,6 +206,7 @@ static class Api
     {
         var u = r.Me;
         var roles = RolesOf(u);
+        if (roles.Count == 0) throw new Refuse("该账号没有可用的角色，请重新登录", 401);
         var o = Ok();
         o["user"] = new
         {
@@ -270,7 +271,7 @@ static class Api
         var rows = org > 0
             ? Members(org).Where(s => role != 4 || Has(s, org, "teacher")).Select(s => (s, org))
             : D.staff.Where(s => s.grants.Any(g => g.role != "admin")).Select(s => (s, org: s.grants.First(g => g.role != "admin").org));
-        return Page(r, rows.Where(x => Match(q, x.s.nick, x.s.login, x.s.phone)).OrderBy(x => x.s.id), x => TeachJ(x.s, x.org));
+        return Page(r, rows.Where(x => Match(q, x.s.nick, x.s.login, x.s.phone)).OrderByDescending(x => x.s.createTime).ThenByDescending(x => x.s.id), x => TeachJ(x.s, x.org));
     }
 
     static object TeacherDetail(Req r)
@@ -354,7 +355,7 @@ static class Api
 
     // ---- students, unlocks, refunds
     static IEnumerable<Student> Bound(int org, string q) =>
-        D.binds.Where(b => b.org == org).Select(b => (b, s: Stu(b.student))).Where(x => x.s != null && Match(q, x.s.name, x.b.remark, x.s.phone)).Select(x => x.s);
+        D.binds.Where(b => b.org == org).OrderByDescending(b => b.createTime).Select(b => (b, s: Stu(b.student))).Where(x => x.s != null && Match(q, x.s.name, x.b.remark, x.s.phone)).Select(x => x.s);
     static IEnumerable<Cls> ClassesOf(long st, int org) => D.classes.Where(c => c.org == org && c.students.Contains(st));
     static J StuRow(Student s, int org) { var j = StuJ(s, org); j["classInfoList"] = ClassesOf(s.id, org).Where(c => c.status != 2).Select(ClsBrief).ToList(); return j; }
 
