@@ -83,7 +83,11 @@ static class Api
                     if (tok.StartsWith("Bearer ")) tok = tok[7..];
                     if (!Tokens.TryGetValue(tok, out var uid) || (r.Me = Staff(uid)) == null) throw new Refuse("登录状态已过期，请重新登录", 401);
                     int org = r.I("organizationId");
-                    if (org > 0 && !r.Me.grants.Any(g => g.open && (g.org == org || g.role == "admin"))) throw new Refuse("没有权限访问该机构的数据，请联系管理员", 403);
+                    if (org > 0 && !r.Me.grants.Any(g => g.open && g.role == "admin"))
+                    {
+                        if (!r.Me.grants.Any(g => g.open && g.org == org)) throw new Refuse("没有权限访问该机构的数据，请联系管理员", 403);
+                        if (Org(org)?.status != 0) throw new Refuse("该机构已停用，请联系管理员", 403);
+                    }
                 }
                 res = f(r);
             }
