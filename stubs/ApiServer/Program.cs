@@ -25,7 +25,7 @@ app.Map("/prod-api/{**path}", async (HttpContext h, string path) =>
 });
 app.MapGet("/server/{**path}", (string path) =>
 {
-    var full = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(path ?? "")));
+    var full = Path.GetFullPath(Path.Combine(root, path ?? ""));
     if (!full.StartsWith(root + Path.DirectorySeparatorChar) || !File.Exists(full)) return Results.NotFound();
     var ext = Path.GetExtension(full).ToLowerInvariant();
     var type = ext == ".png" ? "image/png" : ext == ".jpg" || ext == ".jpeg" ? "image/jpeg" : ext == ".wav" ? "audio/wav" : ext == ".mp3" ? "audio/mpeg" : "application/octet-stream";
