@@ -246,7 +246,7 @@ public class UpLoad : Singleton<UpLoad>
                 // For audio, a decrypted copy with the suffix "temp1" is sent when decryption
                 // succeeds, otherwise the stored file is sent as it is; the copy is deleted after
                 // sending.
-                if (SystemIO.Decrypt("YOUR_DECRYPT_KEY", paramName, paramName + "temp1"))
+                if (SystemIO.Decrypt(Global.fileKey, paramName, paramName + "temp1"))
                 {
                     fileStream = new FileStream(paramName + "temp1", FileMode.Open, FileAccess.Read);
                 }

@@ -143,25 +143,38 @@ namespace Tests
                 throw new Exception("the screen still shows '" + text + "':\n" + Screen);
         }
 
-        /// <summary>The code of the captcha the login screen holds, as the backend printed it.</summary>
-        public static string Captcha()
+        /// <summary>The uuid of the captcha the login screen holds.</summary>
+        public static string CaptchaUuid()
         {
             var login = EngineHost.Find("Login").GetComponent<LoginController>();
-            var uuid = (string)typeof(LoginController).GetField("uuid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(login);
-            string code = null;
+            return (string)typeof(LoginController).GetField("uuid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(login);
+        }
+
+        /// <summary>The code of that captcha, as the backend printed it.</summary>
+        public static string Captcha()
+        {
+            string uuid = CaptchaUuid(), code = null;
             EngineHost.WaitUntil(() => (code = backend.Captcha(uuid)) != null, 5);
             return code ?? throw new Exception("no captcha printed for " + uuid);
         }
 
-        /// <summary>Signs in on the login screen and waits for the main screen.</summary>
-        public static void Login(string user, string password)
+        /// <summary>Fills the login form, ticks the agreement and presses login.</summary>
+        public static void SignIn(string user, string password)
         {
             Type("Login/UserInput", user);
             Type("Login/PassWordInput", password);
             Type("Login/CodeInput", Captcha());
             if (!EngineHost.Find("Login/AgreeToggle").GetComponent<UnityEngine.UI.Toggle>().isOn) Click("Login/AgreeToggle");
             Click("Login/btn");
-            WaitFor("Main");
+        }
+
+        /// <summary>Signs in and waits for the main screen.</summary>
+        public static void Login(string user, string password)
+        {
+            SignIn(user, password);
+            if (!EngineHost.WaitUntil(() => Has("Main/UserId") && Text("Main/UserId") != "", 15))
+                throw new Exception(user + " did not reach the main screen:\n" + Screen);
+            EngineHost.Settle();
         }
     }
 }

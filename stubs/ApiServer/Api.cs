@@ -211,6 +211,7 @@ static class Api
         var u = r.Me;
         var roles = RolesOf(u);
         if (roles.Count == 0) throw new Refuse("该账号没有可用的角色，请重新登录", 401);
+        if (roles.All(x => x.orgs.All(o => Org(o).status != 0))) throw new Refuse("该机构已停用，请联系管理员", 403);
         var o = Ok();
         o["user"] = new
         {

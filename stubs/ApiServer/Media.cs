@@ -63,7 +63,7 @@ static class Media
     }
 
     // a coloured square with a lighter inner square
-    public static byte[] Square(string key, int size = 120)
+    public static byte[] Square(string key, int size = 96)
     {
         int c = Color(key), light = ((((c >> 16) & 255) + 255) / 2 << 16) | ((((c >> 8) & 255) + 255) / 2 << 8) | (((c & 255) + 255) / 2);
         int m = size / 4;

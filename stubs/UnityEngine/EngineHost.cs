@@ -245,8 +245,9 @@ namespace UnityEngine
 
         static string SpriteName(Sprite s)
         {
-            if (!string.IsNullOrEmpty(s.name)) return System.IO.Path.GetFileName(s.name);
-            return s.texture == null ? "sprite" : "image " + s.texture.width + "x" + s.texture.height;
+            string size = s.texture == null ? "" : s.texture.width + "x" + s.texture.height;
+            if (s.placeholder || string.IsNullOrEmpty(s.name)) return s.placeholder ? s.name : "image " + size;
+            return System.IO.Path.GetFileName(s.name) + " " + size;
         }
     }
 }

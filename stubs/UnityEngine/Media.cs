@@ -25,10 +25,11 @@ namespace UnityEngine
         public Texture2D(int width, int height) { w = width; h = height; }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height) { }
 
-        /// <summary>Reads the size of a PNG or JPEG; other data leaves the texture as it was.</summary>
+        /// <summary>Reads the size of a PNG or JPEG; other data gives Unity's 8x8 "broken image".</summary>
         public bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length < 24) return false;
+            image = null;
+            if (data == null || data.Length < 24) return Broken();
             if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
             {
                 w = BigEndian(data, 16); h = BigEndian(data, 20); image = data;
@@ -37,7 +38,7 @@ namespace UnityEngine
             if (data[0] == 0xFF && data[1] == 0xD8)
                 for (int i = 2; i + 9 < data.Length;)
                 {
-                    if (data[i] != 0xFF) return false;
+                    if (data[i] != 0xFF) return Broken();
                     int marker = data[i + 1], length = (data[i + 2] << 8) | data[i + 3];
                     if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
                     {
@@ -46,8 +47,9 @@ namespace UnityEngine
                     }
                     i += 2 + length;
                 }
-            return false;
+            return Broken();
         }
+        bool Broken() { w = h = 8; return false; }
         static int BigEndian(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
     }
 
@@ -55,6 +57,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Sprite> placeholders = new Dictionary<string, Sprite>();
         public Texture2D texture { get; private set; }
+        internal bool placeholder;
         public Rect rect { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
 
@@ -63,7 +66,7 @@ namespace UnityEngine
         {
             Sprite s;
             if (!placeholders.TryGetValue(name, out s))
-                placeholders[name] = s = new Sprite { name = name, texture = new Texture2D(1, 1), rect = new Rect(0, 0, 1, 1) };
+                placeholders[name] = s = new Sprite { name = name, texture = new Texture2D(1, 1), rect = new Rect(0, 0, 1, 1), placeholder = true };
             return s;
         }
     }

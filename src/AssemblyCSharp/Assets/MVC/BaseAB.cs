@@ -21,7 +21,7 @@ namespace AssemblyCSharp.Assets.MVC
         }
         IEnumerator Load(string _url,string _name, Action<GameObject> _Action) {
             
-            byte[] _bytes = SystemIO.Decrypt(SystemIO.ReadFileOfByte(_url), "YOUR_AES_KEY_16B");
+            byte[] _bytes = SystemIO.Decrypt(SystemIO.ReadFileOfByte(_url), Global.fileKey);
             AssetBundleCreateRequest request = AssetBundle.LoadFromMemoryAsync(_bytes);
             yield return request;
             try
@@ -57,7 +57,7 @@ namespace AssemblyCSharp.Assets.MVC
                 string _name = temp1[temp1.Length - 1];
                 if (!abGameObject.ContainsKey(_url))
                 {
-                    byte[] _bytes = SystemIO.Decrypt(SystemIO.ReadFileOfByte(_url), "YOUR_AES_KEY_16B");
+                    byte[] _bytes = SystemIO.Decrypt(SystemIO.ReadFileOfByte(_url), Global.fileKey);
                     AssetBundleCreateRequest request = AssetBundle.LoadFromMemoryAsync(_bytes);
                     yield return request;
                     try

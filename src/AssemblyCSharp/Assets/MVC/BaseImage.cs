@@ -36,7 +36,7 @@ namespace AssemblyCSharp.Assets.MVC
             }
             if (SystemIO.IsExistsFile(_file))
             {
-                Texture2D texture = BaseImage.ByteToTex2d(SystemIO.Decrypt(SystemIO.ReadFileOfByte(_file), "YOUR_AES_KEY_16B"), width, height);
+                Texture2D texture = BaseImage.ByteToTex2d(SystemIO.Decrypt(SystemIO.ReadFileOfByte(_file), Global.fileKey), width, height);
                 BaseImage.SetTexture(texture);
                 Sprite _sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
                 _sprite.name = _file;
@@ -60,7 +60,7 @@ namespace AssemblyCSharp.Assets.MVC
             }
             if (SystemIO.IsExistsFile(_file))
             {
-                Texture2D texture = BaseImage.ByteToTex2d(SystemIO.Decrypt(SystemIO.ReadFileOfByte(_file), "YOUR_AES_KEY_16B"), width, height);
+                Texture2D texture = BaseImage.ByteToTex2d(SystemIO.Decrypt(SystemIO.ReadFileOfByte(_file), Global.fileKey), width, height);
                 BaseImage.SetTexture(texture);
                 Sprite _sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
                 images.Add(_file, _sprite);

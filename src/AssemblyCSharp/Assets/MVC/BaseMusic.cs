@@ -13,7 +13,7 @@ namespace AssemblyCSharp.Assets.MVC
     /// </summary>
     public class BaseMusic : Singleton<BaseMusic>
     {
-        const string audioKey = "YOUR_AUDIO_KEY";
+        const string audioKey = Global.fileKey;
         /// <summary>
         /// Per-channel state: the source, the running load coroutine and its request, so a newer
         /// Open can cancel an older load.

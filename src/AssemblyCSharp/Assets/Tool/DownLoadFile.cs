@@ -159,7 +159,7 @@ namespace AssemblyCSharp.Assets.Tool
                             // name are copied into locals for the lambda.
                             thread = new Thread(() =>
                             {
-                                SystemIO.SaveFile(SystemIO.Encrypt(bytes, "YOUR_16_CHAR_KEY"), _path, _fileName);
+                                SystemIO.SaveFile(SystemIO.Encrypt(bytes, Global.fileKey), _path, _fileName);
                             });
                             thread.Start();
                             // File existence only shows the file was created, so there is an extra

@@ -276,12 +276,12 @@ namespace AssemblyCSharp.Assets.Tool.DownLoad
         public static string DecryptJson(string _url)
         {
 
-            return System.Text.Encoding.UTF8.GetString(Decrypt(ReadFileOfByte(_url), "YOUR_AES_KEY_16B"));
+            return System.Text.Encoding.UTF8.GetString(Decrypt(ReadFileOfByte(_url), Global.fileKey));
         }
         public static byte[] EncryptJson(string _data)
         {
             UnityEngine.Debug.Log(_data);
-            return Encrypt(System.Text.Encoding.UTF8.GetBytes(_data), "YOUR_AES_KEY_16B");
+            return Encrypt(System.Text.Encoding.UTF8.GetBytes(_data), Global.fileKey);
         }
         //加密
         public static byte[] Encrypt(byte[] array, string key)
