@@ -36,7 +36,10 @@ namespace Tests
             {
                 if (process != null) return;
                 var ready = new ManualResetEventSlim();
-                process = Process.Start(new ProcessStartInfo("dotnet", "\"" + ServerDll() + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                // bash stops the server once our end of its stdin closes, also when the test run dies
+                var start = new ProcessStartInfo("bash", "-c 'dotnet \"$0\" & read -r _; kill $!; wait' \"" + ServerDll() + "\"")
+                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+                process = Process.Start(start);
                 process.OutputDataReceived += (s, e) =>
                 {
                     if (e.Data == null) return;
@@ -57,7 +60,8 @@ namespace Tests
             lock (this)
             {
                 if (process == null) return;
-                if (!process.HasExited) { process.Kill(); process.WaitForExit(); }
+                process.StandardInput.Close();
+                process.WaitForExit();
                 process = null;
             }
         }
