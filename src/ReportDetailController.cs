@@ -257,8 +257,9 @@ public class ReportDetailController : BaseUI<UIType>
 
     void ReturnFun()
     {
-        // Tells the list screen to reload from page 1 before this screen closes.
-        Send(UIType.Teacher_CommentWorks, "UpData", true);
+        // Tells the list screens to reload from page 1 before this screen closes.
+        Send(UIType.Teacher_ReportWorks, "UpData", true);
+        Send(UIType.Admin_WorkTool, "UpData", true);
         Singleton<UIManager>.Instance.CloseUI(GetUIType(), 0);
     }
 }
