@@ -126,8 +126,7 @@ public class TeacherDetailView : MonoBehaviour
                 if (!(bool) roleList[_j].transform.Find("btn/on").GetComponent<Button>())
                     roleList[_j].transform.Find("btn/on").gameObject.AddComponent<Button>().onClick.AddListener(() =>
                     {
-                        // The visible "on" button asks for true; in RowsLimitChange below the
-                        // meaning is reversed.
+                        // The visible "on" button asks for true.
                         GetComponent<TeacherDetailController>().OpenRole(_list[_i], _list[_i].roleBasicList[_j], true);
                     });
                 if (!(bool)roleList[_j].transform.Find("btn/off").GetComponent<Button>())
@@ -187,18 +186,15 @@ public class TeacherDetailView : MonoBehaviour
             if (!(bool)objs[i].transform.Find("btn/on").GetComponent<Button>())
                 objs[i].transform.Find("btn/on").gameObject.AddComponent<Button>().onClick.AddListener(() =>
                 {
-                    // Here "on" sends false and "off" sends true, and the visibility below is also
-                    // flipped (on shows when open is false). This is the reverse of
-                    // RowsFirmChange.
-                    GetComponent<TeacherDetailController>().OpenRole(teacherDetailModel.limitFirm, _list[_i], false);
+                    GetComponent<TeacherDetailController>().OpenRole(teacherDetailModel.limitFirm, _list[_i], true);
                 }); 
             if (!(bool)objs[i].transform.Find("btn/off").GetComponent<Button>())
                 objs[i].transform.Find("btn/off").gameObject.AddComponent<Button>().onClick.AddListener(() =>
                 {
-                    GetComponent<TeacherDetailController>().OpenRole(teacherDetailModel.limitFirm, _list[_i], true);
+                    GetComponent<TeacherDetailController>().OpenRole(teacherDetailModel.limitFirm, _list[_i], false);
                 });
-            objs[i].transform.Find("btn/on").gameObject.SetActive(!_list[i].open);
-            objs[i].transform.Find("btn/off").gameObject.SetActive(_list[i].open);
+            objs[i].transform.Find("btn/on").gameObject.SetActive(_list[i].open);
+            objs[i].transform.Find("btn/off").gameObject.SetActive(!_list[i].open);
         }
         // Height is 650 plus 100 per role, matching the 100 step per row above.
         transform.Find("List/list").GetComponent<RectTransform>().sizeDelta = new Vector2(teacherDetailModel.list.GetComponent<RectTransform>().sizeDelta.x,650+_list.Count*100);

@@ -397,7 +397,7 @@ public class UpLoad : Singleton<UpLoad>
                 else
                 {
                     proAction = null;
-                    comString = result;
+                    comString = jsonMessage.msg;
                     isUpLoad = false;
                     if (thread != null)
                     {

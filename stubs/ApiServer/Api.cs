@@ -174,7 +174,6 @@ static class Api
     static string AvatarOf(Req r)
     {
         var a = r.S("avatar");
-        if (a.StartsWith('{')) try { a = Str(JsonDocument.Parse(a).RootElement, "fileName") ?? ""; } catch { a = ""; }
         return a == "" ? null : Path.GetFileName(a);
     }
 
@@ -353,9 +352,7 @@ static class Api
         var ext = f.data.Length > 3 && f.data[0] == 0x89 && f.data[1] == 'P' ? ".png" : ".jpg";
         var name = $"head_{r.Me.id}_{DateTime.Now:yyyyMMddHHmmssfff}{ext}";
         File.WriteAllBytes(Path.Combine(Root, "image/userHeadImg", name), f.data);
-        var o = Ok("上传成功");
-        o["fileName"] = name;
-        return o;
+        return Ok(name);
     }
 
     // ---- students, unlocks, refunds
