@@ -10,8 +10,9 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
-    /// A call wired in the prefab: the component of class "Component" on target runs "Method",
-    /// with arg (a GameObject) when set, else with the event's own arguments or none.
+    /// A call wired in the prefab: the component of class "Component" on target runs "Method"
+    /// (as in Unity: public or not, the most derived first), with arg (a GameObject) when set, else with
+    /// the event's own arguments or none.
     /// </summary>
     [Serializable]
     public class PersistentCall
@@ -38,7 +39,8 @@ namespace UnityEngine.Events
 
         static MethodInfo Find(Type type, string name, object[] args)
         {
-            foreach (var m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public))
+            for (var t = type; t != null; t = t.BaseType)
+            foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (m.Name != name) continue;
                 var ps = m.GetParameters();
