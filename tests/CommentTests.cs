@@ -1,0 +1,256 @@
+// Homework and comments (teacher): the paid comment orders (lock, countdown, timeout, reopening after a
+// restart), the comment screen (sentences, recordings, text and voice comments, preview, submit) and the
+// class homework lists. teacher4's orders 1001 (ttl 5 s) and 1002 serve the timeout and submit jobs.
+using System;
+using System.IO;
+using System.Threading;
+using AssemblyCSharp.Assets.Tool;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class CommentTests
+    {
+        const string Orders = "CommentWorks/List/Viewport/Content", Card = "CommentDetail/List/Viewport/Content/CommentDetailListBtn",
+            Edit = "CommentDetail/EditTool/EditTool/", Mic = Edit + "SoundBtn";
+
+        [Fact]
+        public void Orders_come_ten_a_page_and_one_opens_locked_with_a_countdown_until_return()
+        {
+            App.Run(() =>
+            {
+                OpenOrders("teacher");
+                Assert.Equal(10 * 150 + 60, Height(Orders));
+                Assert.Equal("Lv.1 Unit-1 猫之歌", UI.Text(Row("NO:102") + "/Text"));
+                Assert.True(UI.Has(Row("NO:102") + "/song") && !UI.Has(Row("NO:102") + "/book"));
+                UI.Drag("CommentWorks/List", 0, 800);
+                Assert.Equal(13 * 150 + 60, Height(Orders));
+                UI.Drag("CommentWorks/List", 0, -2000);
+                Assert.Equal(10 * 150 + 60, Height(Orders));
+                UI.Click(Row("NO:103"));
+                Assert.Equal("点评中-NO:103", UI.Text("CommentDetail/Title/Text"));
+                string left = UI.Text("CommentDetail/Message/orderTime/Text");
+                Assert.Matches("^(10分0|9分[0-9]+)秒$", left);
+                Assert.True(EngineHost.WaitUntil(() => UI.Text("CommentDetail/Message/orderTime/Text").StartsWith("9分"), 3));
+                UI.Click("CommentDetail/returnBtn");
+                Assert.False(UI.Has("CommentDetail"));
+                Assert.True(UI.Has(Row("NO:103")));
+            });
+            App.Run(() =>
+            {
+                OpenOrders("t13");
+                Assert.True(UI.Has(Row("NO:103")));
+            });
+        }
+
+        [Fact]
+        public void Leaving_the_app_keeps_the_order_locked_and_starting_again_reopens_it()
+        {
+            string data = App.NewDataFolder();
+            App.Run(() =>
+            {
+                OpenOrders("teacher");
+                UI.Click(Row("NO:104"));
+                Assert.Equal("点评中-NO:104", UI.Text("CommentDetail/Title/Text"));
+            }, data: data);
+            App.Run(() =>
+            {
+                OpenOrders("t13");
+                Assert.Contains("NO:105", UI.Screen);
+                Assert.DoesNotContain("NO:104", UI.Screen);
+            });
+            App.Run(() =>
+            {
+                UI.Click("Main/Teacher/CommentBtn");
+                Assert.Equal("点评中-NO:104", UI.Text("CommentDetail/Title/Text"));
+                Assert.Matches("^9分[0-9]+秒$", UI.Text("CommentDetail/Message/orderTime/Text"));
+                UI.Click("CommentDetail/returnBtn");
+                Assert.False(UI.Has("CommentDetail"));
+            }, data: data);
+        }
+
+        [Fact]
+        public void At_zero_the_order_times_out_returns_to_the_list_and_is_released()
+        {
+            App.Run(() =>
+            {
+                OpenOrders("teacher4");
+                UI.Click(Row("NO:1001"));
+                Assert.Equal("点评中-NO:1001", UI.Text("CommentDetail/Title/Text"));
+                UI.WaitFor("已超时", 10);
+                EngineHost.Settle();
+                Assert.False(UI.Has("CommentDetail"));
+                Assert.True(UI.Has(Row("NO:1001")));
+                Assert.Equal("", PlayerPrefs.GetString("workId_UserId:14"));
+            });
+        }
+
+        [Fact]
+        public void A_lock_that_ran_out_while_away_is_not_reopened()
+        {
+            string data = App.NewDataFolder();
+            App.Run(() =>
+            {
+                OpenOrders("teacher4");
+                UI.Click(Row("NO:1001"));
+                Assert.True(UI.Has("CommentDetail") && PlayerPrefs.GetString("workId_UserId:14") == "1001");
+            }, data: data);
+            Thread.Sleep(5000);
+            App.Run(() =>
+            {
+                UI.Click("Main/Teacher/CommentBtn");
+                Assert.False(UI.Has("CommentDetail"));
+                Assert.True(UI.Has(Row("NO:1001")));
+                Assert.Equal("", PlayerPrefs.GetString("workId_ttl:14"));
+            }, data: data);
+        }
+
+        [Fact]
+        public void A_work_shows_each_sentence_with_the_students_recording_played_from_the_cache()
+        {
+            App.Run(() =>
+            {
+                OpenOrders("teacher");
+                UI.Click(Row("NO:101"));
+                UI.WaitFor("CommentDetailListBtn[3]");
+                Assert.Equal("小军", UI.Text("CommentDetail/Message/UserName"));
+                UI.WaitFor("UserImg <s9.png 96x96>");
+                string text = UI.Text(Card + "[2]/content/user/text/Text");
+                Assert.Contains("我喜欢这只猫, 你呢？", text);
+                Assert.Contains("I like the cat, do you?", text);
+                Assert.Equal("NO.3", UI.Text(Card + "[2]/title/num"));
+                Assert.Equal("总  评", UI.Text(Card + "[3]/title/num"));
+                Assert.Equal("未点评", UI.Text(Card + "[3]/title/type"));
+                Assert.False(UI.Has(Card + "[3]/content/user/sound/soundPlayBtn") || UI.Has("CommentDetail/preview"));
+                Assert.NotEqual((byte)'R', File.ReadAllBytes(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserWorksAudio()) + "w101_3.wav")[0]);
+                string sound = Card + "[2]/content/user/sound";
+                Assert.Equal("00分01秒", UI.Text(sound + "/time"));
+                EngineHost.Click(sound + "/soundPlayBtn");
+                EngineHost.Frame();
+                var audio = EngineHost.Find(sound).GetComponent<AudioSource>();
+                Assert.True(audio.isPlaying);
+                Assert.Equal("00分00秒", UI.Text(sound + "/time"));
+                Assert.True(EngineHost.WaitUntil(() => !audio.isPlaying, 3));
+                Assert.Equal("00分01秒", UI.Text(sound + "/time"));
+                UI.Click("CommentDetail/returnBtn");
+            });
+        }
+
+        [Fact]
+        public void A_text_and_a_held_recording_are_previewed_together_and_submitted()
+        {
+            App.Run(() =>
+            {
+                OpenOrders("teacher4");
+                UI.Click(Row("NO:1002"));
+                UI.WaitFor("CommentDetailListBtn[3]");
+                UI.Click(Card + "[0]/content/user/text/Text/AddTextBtn");
+                Assert.False(UI.Has(Mic));
+                UI.Type(Edit + "Text", "Sing it slowly.");
+                UI.Click(Edit + "Text/trueBtn");
+                Assert.False(UI.Has("CommentDetail/EditTool"));
+                Assert.Equal("Sing it slowly.", UI.Text(Card + "[0]/content/teacher/CommentText"));
+                Assert.EndsWith("更新", UI.Text(Card + "[0]/content/teacher/message/time"));
+                Assert.Equal("已点评", UI.Text(Card + "[0]/title/type"));
+                UI.Click(Card + "[3]/content/user/sound/AddSoundBtn");
+                Assert.False(UI.Has(Edit + "Text"));
+                EngineHost.Press(Mic);
+                UI.Wait(1.5f);
+                Assert.Equal("179s", UI.Text(Mic + "/Text"));
+                UI.Wait(1);
+                EngineHost.Release(Mic);
+                EngineHost.Settle();
+                string sound = Card + "[3]/content/teacher/sound";
+                Assert.Equal("00分02秒", UI.Text(sound + "/time"));
+                Assert.Equal("已点评", UI.Text(Card + "[3]/title/type"));
+                UI.Click("CommentDetail/preview/previewBtn");
+                Assert.Contains("点评1：</size></color>Sing it slowly.", UI.Text("CommentDetail/postMes/TeacherText"));
+                Assert.Equal("00:00 / 00:02", UI.Text("CommentDetail/postMes/TeacherAudio/Time"));
+                UI.Click("CommentDetail/postMes/TeacherAudio/PlayBtn");
+                Assert.True(UI.Has("CommentDetail/postMes/TeacherAudio/StopBtn"));
+                UI.Click("CommentDetail/postMes/TeacherAudio/StopBtn");
+                Assert.True(EngineHost.Find("CommentDetail/postMes/TeacherAudio/Slider").GetComponent<UnityEngine.UI.Slider>().value > 0);
+                EngineHost.Click("CommentDetail/postMes/postBtn");
+                UI.WaitFor("提交成功");
+                EngineHost.Settle();
+                Assert.False(UI.Has("CommentDetail"));
+                Assert.DoesNotContain("NO:1002", UI.Screen);
+            });
+        }
+
+        [Fact]
+        public void Dropped_edits_short_recordings_and_a_post_without_recording_change_nothing()
+        {
+            App.Run(() =>
+            {
+                OpenOrders("teacher");
+                UI.Click(Row("NO:106"));
+                UI.WaitFor("CommentDetailListBtn[3]");
+                UI.Click(Card + "[1]/content/user/text/Text/AddTextBtn");
+                UI.Type(Edit + "Text", "dropped");
+                UI.Click(Edit + "Text/falseBtn");
+                Assert.Equal("是否取消修改", UI.Text("PopupChoose/Panel/Text"));
+                UI.Click("PopupChoose/Panel/falseBtn");
+                Assert.Equal("dropped", UI.Text(Edit + "Text"));
+                UI.Click(Edit + "Text/falseBtn");
+                UI.Click("PopupChoose/Panel/trueBtn");
+                Assert.False(UI.Has("CommentDetail/EditTool") || UI.Has(Card + "[1]/content/teacher") || UI.Has("CommentDetail/preview"));
+                UI.Click(Card + "[0]/content/user/sound/AddSoundBtn");
+                EngineHost.Click(Mic);
+                UI.WaitFor("录制时间太短");
+                Assert.False(UI.Has(Card + "[0]/content/teacher"));
+                UI.Click(Card + "[0]/content/user/text/Text/AddTextBtn");
+                UI.Type(Edit + "Text", "Good");
+                UI.Click(Edit + "Text/trueBtn");
+                UI.Click(Card + "[0]/content/teacher/CommentText/xgBtn");
+                Assert.Equal("Good", UI.Text(Edit + "Text"));
+                UI.Type(Edit + "Text", "Very good");
+                UI.Click(Edit + "Text/trueBtn");
+                Assert.Equal("Very good", UI.Text(Card + "[0]/content/teacher/CommentText"));
+                UI.Click("CommentDetail/preview/previewBtn");
+                Assert.False(UI.Has("CommentDetail/postMes/TeacherAudio"));
+                EngineHost.Click("CommentDetail/postMes/postBtn");
+                UI.WaitFor("评论和录音不能为空");
+                UI.Click("CommentDetail/returnBtn");
+                Assert.True(UI.Has("CommentDetail") && !UI.Has("CommentDetail/postMes"));
+                UI.Click("CommentDetail/returnBtn");
+                Assert.True(UI.Has(Row("NO:106")));
+            });
+        }
+
+        [Fact]
+        public void LevelBtn_opens_the_level_choice()
+        {
+            App.Run(() =>
+            {
+                OpenOrders("teacher");
+                UI.Click("CommentWorks/LevelBtn");
+                Assert.Equal("全部", UI.Text("PopupCommentLevel/LevelBtn[0]/Text"));
+                Assert.Equal("Level.1", UI.Text("PopupCommentLevel/LevelBtn[1]/Text"));
+                Assert.Equal("Level.14", UI.Text("PopupCommentLevel/LevelBtn[14]/Text"));
+                Assert.False(UI.Has("PopupCommentLevel/LevelBtn[15]"));
+            });
+        }
+
+        static void OpenOrders(string user)
+        {
+            UI.Login(user, "123456");
+            UI.Click("Main/Teacher/CommentBtn");
+        }
+
+        static float Height(string path) { return EngineHost.Find(path).GetComponent<RectTransform>().sizeDelta.y; }
+
+        /// <summary>The shown order row with that number.</summary>
+        static string Row(string id)
+        {
+            var t = EngineHost.Find(Orders).transform;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                var row = t.GetChild(i);
+                if (row.gameObject.activeSelf && row.Find("id/Text").GetComponent<UnityEngine.UI.Text>().text == id) return Orders + "/" + row.name;
+            }
+            throw new Exception("no order " + id + ":\n" + UI.Screen);
+        }
+    }
+}
