@@ -59,17 +59,18 @@ namespace UnityEngine
         /// <summary>True while a web request is out or a script waits for one.</summary>
         public static bool Busy { get { return UnityEngine.Networking.UnityWebRequest.inFlight > 0 || Engine.WaitingOnAsync(); } }
 
-        /// <summary>Runs frames until nothing has been busy for `quiet` seconds (or `timeout` passes).</summary>
+        /// <summary>Runs frames until nothing has been busy for `quiet` seconds and a few frames (or `timeout` passes).</summary>
         public static void Settle(float quiet = 0.4f, float timeout = 20f)
         {
             double start = clock.Elapsed.TotalSeconds, idleSince = start;
+            int idleFrames = 0;
             while (clock.Elapsed.TotalSeconds - start < timeout)
             {
                 Frame();
                 Thread.Sleep(15);
                 double now = clock.Elapsed.TotalSeconds;
-                if (Busy) idleSince = now;
-                else if (now - idleSince >= quiet) return;
+                if (Busy) { idleSince = now; idleFrames = 0; }
+                else if (++idleFrames >= 3 && now - idleSince >= quiet) return;
             }
         }
 
