@@ -51,7 +51,7 @@ public class ChargebackView : MonoBehaviour
         {
             // When the organisation image is not cached, it is downloaded and then loaded from the
             // local directory in the callback.
-            Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg, ResourcePool.GetBDUserImg(), 120, 120, null, (file, error) =>
+            Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg, ResourcePool.GetBDFirmImg(), 120, 120, null, (file, error) =>
             {
                 if (a.transform.Find("icon").GetComponent<Image>() != null)
                 {
