@@ -45,6 +45,12 @@ public class ClassUserWorkToolController : BaseUI<UIType>
         {
             Singleton<UIManager>.Instance.CloseUI(GetUIType(), 0);
         }
+        else if (_btn.name == "btn" || _btn.name == "btn0" || _btn.name == "btn1")
+        {
+            // Filter all / waiting (0) / commented (1), reloaded from page 1.
+            classUserWorkToolModel.commentStatus = _btn.name.Substring(3);
+            Receipt("UpData");
+        }
     }
 
     protected override void OnAwake()
