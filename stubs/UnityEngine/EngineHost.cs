@@ -59,16 +59,16 @@ namespace UnityEngine
         /// <summary>True while a web request is out or a script waits for one.</summary>
         public static bool Busy { get { return UnityEngine.Networking.UnityWebRequest.inFlight > 0 || Engine.WaitingOnAsync(); } }
 
-        /// <summary>Runs frames until nothing has been busy for `quiet` seconds (or `timeout` passes).</summary>
+        /// <summary>Runs frames until nothing has been busy for `quiet` seconds after the first frame (or `timeout` passes).</summary>
         public static void Settle(float quiet = 0.4f, float timeout = 20f)
         {
-            double start = clock.Elapsed.TotalSeconds, idleSince = start;
+            double start = clock.Elapsed.TotalSeconds, idleSince = -1;
             while (clock.Elapsed.TotalSeconds - start < timeout)
             {
                 Frame();
                 Thread.Sleep(15);
                 double now = clock.Elapsed.TotalSeconds;
-                if (Busy) idleSince = now;
+                if (Busy || idleSince < 0) idleSince = now;
                 else if (now - idleSince >= quiet) return;
             }
         }
