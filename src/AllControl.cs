@@ -67,12 +67,10 @@ public class AllControl : MonoBehaviour
                 Instantiate(obj, m_Year.transform).GetComponent<Text>().text = (DateTime.Now.Year + i).ToString() + "年";
             }
             DestroyImmediate(obj);
-            // Items are ordered from the current year, so item index = offset, and year = this
-            // year + offset; e.g. offset 2 in 2024 selects 2026.
-            int year = DateTime.Now.Year + _Curyear;
+            // Items are ordered from the current year, so the item index is the year minus this
+            // year; e.g. 2026 in 2024 selects item 2.
+            int year = _Curyear - DateTime.Now.Year;
             m_Year.Init(year, 0);
-            // Curyear keeps the offset that was passed in, not the calendar year; SetYear later
-            // replaces it with the parsed full year.
             Curyear = _Curyear;
         }
 
