@@ -233,6 +233,105 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void Scheduler_creates_a_class_with_picked_teacher_and_student_and_its_study_plan()
+        {
+            App.Run(() =>
+            {
+                Open("scheduler", "Layoutteacher/InItClassBtn");
+                UI.Click("ClassTool/title/AddClassBtn");
+                UI.Type(Edit + "NameInput", "新建八〇三班");
+                UI.Type(Edit + "LevelDropdown", "Lv.2 基础阶段");
+                UI.Click(Edit + "endBtn");
+                UI.Drag("ClassDetailEdit/TimeTool/Year", 0, 60);
+                UI.Click("ClassDetailEdit/TimeTool/ConfirmBtn");
+                Pick(true, "张老师");
+                Pick(true, "张老师");
+                Assert.Equal("已添加此老师", UI.Text("HintInfoPopUp/Panel/Text"));
+                UI.WaitGone("HintInfoPopUp");
+                Pick(false, "小东");
+                Pick(false, "小东");
+                Assert.Equal("已添加此学生", UI.Text("HintInfoPopUp/Panel/Text"));
+                Assert.Equal("老师名称：张老师", UI.Text(Edit + "Teachers/list/ClassDetailTeacherList/Name"));
+                Assert.Equal("学生名称：小东", UI.Text(Edit + "Students/list/ClassDetailStudentList/Name"));
+                UI.Click("ClassDetailEdit/InputBtn");
+                Assert.Equal("是否创建班级", UI.Text("PopupChoose/Panel/Text"));
+                UI.Click("PopupChoose/Panel/trueBtn");
+                Assert.Equal("创建成功", UI.Text("HintInfoPopUp/Panel/Text"));
+                Assert.False(UI.Has("ClassDetailEdit"));
+                Search("新建八〇三");
+                Assert.Equal(new[] { "新建八〇三班 <color='#F1551F'>- 未开课</color>" }, Rows());
+                UI.Click("ClassTool/List/Content/0");
+                Assert.Equal("Lv.2", UI.Text(Detail + "Level"));
+                Assert.Equal("上课时间: <color='#959595'>" + DateTime.Now.ToString("yyyy-MM-dd") + " 至 " + DateTime.Now.AddYears(1).ToString("yyyy-MM-dd") + "</color>", UI.Text(Detail + "Time"));
+                var plan = EngineHost.Find("ClassDetail").GetComponent<ClassDetailModel>().classPlan.rows.SelectMany(u => u.studyPlanList).Select(p => p.taskReadNumber);
+                var level = UserData.Instance.courseData.First(l => l.readLevel == 2).unitList.SelectMany(u => u.readInfoList).Select(r => r.readNumber);
+                Assert.Equal(level.OrderBy(n => n), plan.OrderBy(n => n));
+            });
+        }
+
+        [Fact]
+        public void Saving_without_name_teacher_or_student_says_the_form_is_incomplete()
+        {
+            App.Run(() =>
+            {
+                Open("scheduler", "Layoutteacher/InItClassBtn");
+                UI.Click("ClassTool/title/AddClassBtn");
+                UI.Type(Edit + "NameInput", "缺人班");
+                Pick(true, "张老师");
+                UI.Click("ClassDetailEdit/InputBtn");
+                Assert.Equal("信息填写不全", UI.Text("HintInfoPopUp/Panel/Text"));
+                Assert.False(UI.Has("PopupChoose"));
+            });
+        }
+
+        [Fact]
+        public void Another_level_drops_the_picked_students_and_the_picker_offers_that_level()
+        {
+            App.Run(() =>
+            {
+                Open("scheduler", "Layoutteacher/InItClassBtn");
+                UI.Click("ClassTool/title/AddClassBtn");
+                Pick(false, "明明");
+                Assert.True(UI.Has(Edit + "Students/list/ClassDetailStudentList"));
+                UI.Type(Edit + "LevelDropdown", "Lv.2 基础阶段");
+                Assert.False(UI.Has(Edit + "Students/list/ClassDetailStudentList"));
+                UI.Click(Edit + "Students/AddStudentBtn");
+                var names = PickerNames("StudentsTool");
+                Assert.Contains("小东", names);
+                Assert.DoesNotContain("明明", names);
+            });
+        }
+
+        [Fact]
+        public void Editing_a_class_changes_name_dates_teachers_and_students_in_the_detail()
+        {
+            App.Run(() =>
+            {
+                OpenDetail("scheduler", "Layoutteacher/InItClassBtn", "编辑五");
+                UI.Click("ClassDetail/EditBtn");
+                Assert.Equal("2025-05-01", UI.Text(Edit + "startBtn/Text"));
+                Assert.False(UI.Has(Edit + "LevelDropdown"));
+                UI.Type(Edit + "NameInput", "编辑五班(改)");
+                UI.Click(Edit + "startBtn");
+                UI.Drag("ClassDetailEdit/TimeTool/Year", 0, 60);
+                UI.Click("ClassDetailEdit/TimeTool/ConfirmBtn");
+                Pick(true, "张老师");
+                UI.Click(Edit + "Teachers/list/ClassDetailTeacherList[0]/removeBtn");
+                UI.Click(Edit + "Students/list/ClassDetailStudentList[1]/removeBtn");
+                Pick(false, "小雪");
+                UI.Click("ClassDetailEdit/InputBtn");
+                Assert.Equal("是否修改班级信息", UI.Text("PopupChoose/Panel/Text"));
+                UI.Click("PopupChoose/Panel/trueBtn");
+                Assert.False(UI.Has("ClassDetailEdit"));
+                Assert.Equal("编辑五班(改)", UI.Text(Detail + "ClassName"));
+                Assert.Equal("上课时间: <color='#959595'>" + DateTime.Now.Year + "-05-01 至 2025-08-31</color>", UI.Text(Detail + "Time"));
+                Assert.Equal("老师名称：张老师", UI.Text(Detail + "Teachers/list/ClassDetailTeacherList/Name"));
+                Assert.Equal("学生名称：小梅", UI.Text(Detail + "Students/list/ClassDetailStudentList[0]/Name"));
+                Assert.Equal("学生名称：小雪", UI.Text(Detail + "Students/list/ClassDetailStudentList[1]/Name"));
+            });
+        }
+
         static void Open(string user, string button)
         {
             UI.Login(user, "123456");
@@ -250,6 +349,43 @@ namespace Tests
         {
             UI.Type("ClassTool/SearchInput", text);
             UI.Click("ClassTool/searchBtn");
+        }
+
+        /// <summary>Opens the teacher or student picker from the edit screen, searches the name and picks the first row.</summary>
+        static void Pick(bool teacher, string name)
+        {
+            string tool = teacher ? "TeacherTool" : "StudentsTool";
+            UI.Click(Edit + (teacher ? "Teachers/AddTeacherBtn" : "Students/AddStudentBtn"));
+            Assert.Equal(4, EngineHost.Find(tool).GetComponent<Canvas>().sortingOrder);
+            var input = teacher ? EngineHost.Find(tool).GetComponent<TeacherToolModel>().searchInputField : EngineHost.Find(tool).GetComponent<StudentsToolModel>().searchInputField;
+            UI.Type(PathOf(input.transform), name);
+            UI.Click(PathTo(tool, "searchBtn"));
+            Assert.Equal(name, UI.Text(PathTo(tool, "0") + "/User/Name"));
+            UI.Click(PathTo(tool, "0"));
+            Assert.False(UI.Has(tool));
+        }
+
+        static List<string> PickerNames(string tool)
+        {
+            var content = EngineHost.Find(PathTo(tool, "0")).transform.parent;
+            return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i)).Where(t => t.gameObject.activeSelf)
+                .Select(t => t.Find("User/Name").GetComponent<Text>().text).ToList();
+        }
+
+        static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+        /// <summary>The path of the first active object of that name under the open screen.</summary>
+        static string PathTo(string root, string name)
+        {
+            var queue = new Queue<Transform>(new[] { EngineHost.Find(root).transform });
+            while (queue.Count > 0)
+            {
+                var t = queue.Dequeue();
+                if (t.name == name) return PathOf(t);
+                for (int i = 0; i < t.childCount; i++)
+                    if (t.GetChild(i).gameObject.activeSelf) queue.Enqueue(t.GetChild(i));
+            }
+            throw new Exception("no " + name + " in " + root + ":\n" + UI.Screen);
         }
 
         static float Height() { return EngineHost.Find("ClassTool/List/Content").GetComponent<RectTransform>().sizeDelta.y; }
