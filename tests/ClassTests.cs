@@ -72,7 +72,7 @@ namespace Tests
                     if (button == "ReadyEndClassBtn")
                     {
                         Assert.Contains("满分二班 <color='#70CD58'>- 上课中</color>", Rows());
-                        Assert.DoesNotContain("启航一班 <color='#70CD58'>- 上课中</color>", Rows());
+                        Assert.DoesNotContain("示范八〇一班 <color='#70CD58'>- 上课中</color>", Rows());
                     }
                     UI.Click("ClassTool/returnBtn");
                 }
