@@ -60,19 +60,19 @@ namespace UnityEngine
         public static bool Busy { get { return UnityEngine.Networking.UnityWebRequest.inFlight > 0 || Engine.WaitingOnAsync(); } }
 
         /// <summary>
-        /// Runs frames until nothing has been busy for `quiet` seconds and 3 frames (or `timeout` passes):
-        /// the frames let what a slow frame opened start its own requests.
+        /// Runs frames until nothing has been busy for `quiet` seconds and 3 frames, counted from the end of the
+        /// first frame (or `timeout` passes): a slow frame cannot end it before what it opened has started.
         /// </summary>
         public static void Settle(float quiet = 0.4f, float timeout = 20f)
         {
-            double start = clock.Elapsed.TotalSeconds, idleSince = start;
+            double start = clock.Elapsed.TotalSeconds, idleSince = -1;
             int idleFrames = 0;
             while (clock.Elapsed.TotalSeconds - start < timeout)
             {
                 Frame();
                 Thread.Sleep(15);
                 double now = clock.Elapsed.TotalSeconds;
-                if (Busy) { idleSince = now; idleFrames = 0; }
+                if (Busy || idleSince < 0) { idleSince = now; idleFrames = 0; }
                 else if (++idleFrames >= 3 && now - idleSince >= quiet) return;
             }
         }
