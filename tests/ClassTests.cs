@@ -252,6 +252,7 @@ namespace Tests
                 Pick(false, "小东");
                 Pick(false, "小东");
                 Assert.Equal("已添加此学生", UI.Text("HintInfoPopUp/Panel/Text"));
+                UI.WaitGone("HintInfoPopUp");
                 Assert.Equal("老师名称：张老师", UI.Text(Edit + "Teachers/list/ClassDetailTeacherList/Name"));
                 Assert.Equal("学生名称：小东", UI.Text(Edit + "Students/list/ClassDetailStudentList/Name"));
                 UI.Click("ClassDetailEdit/InputBtn");
