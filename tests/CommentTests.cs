@@ -220,6 +220,95 @@ namespace Tests
         }
 
         [Fact]
+        public void Class_homework_counts_the_waiting_works_and_lists_each_students_state()
+        {
+            App.Run(() =>
+            {
+                OpenClass("启航");
+                Assert.Equal("待点评数量：<color='#FE9C21'>3</color>", UI.Text("ClassDetail/List/list/WorkMessage/WorkNum"));
+                UI.Click("ClassDetail/List/list/WorkMessage/WorkBtn");
+                const string Works = "ClassWorkTool/List/Viewport/Content/";
+                Assert.Equal("Lv.1 Unit-1 猫的故事", UI.Text(Works + "0/Text"));
+                Assert.True(UI.Has(Works + "0/book") && UI.Has(Works + "1/song"));
+                Assert.Equal("<color='#71ADFA'>1</color>/<color='#EB6E41'>2</color>/4", UI.Text(Works + "0/messageJd"));
+                Assert.Equal("<color='#71ADFA'>1</color>/<color='#EB6E41'>1</color>/4", UI.Text(Works + "1/messageJd"));
+                Assert.Equal(251f * 3 / 4, EngineHost.Find(Works + "0/jd/jd").GetComponent<RectTransform>().sizeDelta.x, 2);
+                Assert.Equal("<color='#EB6E41'>待点评</color>", UI.Text(Works + "0/CommentBtn/Text"));
+                UI.Click(Works + "0");
+                Assert.Equal("星光英语(总部)>学生列表>Lv.1 Unit-1 猫的故事", UI.Text("StudentsWorkTool/icon/Text"));
+                Assert.Equal(new[] { "明明 <color='#EB6E41'>状态：待点评</color>", "小红 <color='#EB6E41'>状态：待点评</color>",
+                    "小刚 <color='#71ADFA'>状态：已点评</color>", "小丽 状态：未提交" }, Students());
+                UI.Click(Student("小丽"));
+                Assert.False(UI.Has("CommentDetail"));
+                UI.Click("StudentsWorkTool/returnBtn");
+                UI.Click("ClassWorkTool/returnBtn");
+                Assert.True(UI.Has("ClassDetail") && !UI.Has("ClassWorkTool"));
+            });
+        }
+
+        [Fact]
+        public void A_students_works_in_the_class_filter_by_all_waiting_and_commented()
+        {
+            App.Run(() =>
+            {
+                OpenClass("启航");
+                UI.Click("ClassDetail/List/list/Students/list/ClassDetailStudentList[0]");
+                Assert.Equal("明明", UI.Text("ClassUserWorkTool/User/Name"));
+                Assert.Equal("性别：男  年龄：8岁", UI.Text("ClassUserWorkTool/User/Message"));
+                UI.WaitFor("User <s1.png 96x96>");
+                Assert.Equal(new[] { "NO:4 已点评", "NO:1 <color='#EB6E41'>待点评</color>" }, Works());
+                Assert.Equal("2025-05-07 15:04:00", UI.Text("ClassUserWorkTool/List/Viewport/Content/0/time"));
+                UI.Click("ClassUserWorkTool/btn0");
+                Assert.Equal(new[] { "NO:1 <color='#EB6E41'>待点评</color>" }, Works());
+                UI.Click("ClassUserWorkTool/btn1");
+                Assert.Equal(new[] { "NO:4 已点评" }, Works());
+                UI.Click("ClassUserWorkTool/btn");
+                Assert.Equal(2, Works().Length);
+            });
+        }
+
+        [Fact]
+        public void A_submitted_homework_comment_shows_as_commented_and_opens_again_read_only()
+        {
+            App.Run(() =>
+            {
+                OpenClass("点评一");
+                UI.Click("ClassDetail/List/list/WorkMessage/WorkBtn");
+                UI.Click("ClassWorkTool/List/Viewport/Content/0");
+                UI.Click(Student("小刚"));
+                UI.WaitFor("CommentDetailListBtn[3]");
+                Assert.False(UI.Has("CommentDetail/Message/orderTime"));
+                UI.Click(Card + "[3]/content/user/text/Text/AddTextBtn");
+                UI.Type(Edit + "Text", "Well done.");
+                UI.Click(Edit + "Text/trueBtn");
+                UI.Click(Card + "[1]/content/user/sound/AddSoundBtn");
+                EngineHost.Press(Mic);
+                UI.Wait(2.5f);
+                EngineHost.Release(Mic);
+                EngineHost.Settle();
+                UI.Click("CommentDetail/preview/previewBtn");
+                EngineHost.Click("CommentDetail/postMes/postBtn");
+                UI.WaitFor("提交成功");
+                EngineHost.Settle();
+                Assert.Equal(new[] { "小刚 <color='#71ADFA'>状态：已点评</color>", "小丽 状态：未提交" }, Students());
+                UI.Click(Student("小刚"));
+                UI.WaitFor("CommentDetailListBtn[3]");
+                Assert.Equal("Well done.", UI.Text(Card + "[3]/content/teacher/CommentText"));
+                Assert.Equal("00分02秒", UI.Text(Card + "[1]/content/teacher/sound/time"));
+                Assert.False(UI.Has(Card + "[0]/content/user/text/Text/AddTextBtn") || UI.Has(Card + "[1]/content/user/sound/AddSoundBtn")
+                    || UI.Has(Card + "[3]/content/teacher/CommentText/xgBtn") || UI.Has("CommentDetail/preview"));
+                UI.Click("CommentDetail/returnBtn");
+                UI.Click("StudentsWorkTool/returnBtn");
+                Assert.Equal("<color='#71ADFA'>1</color>/<color='#EB6E41'>0</color>/2", UI.Text("ClassWorkTool/List/Viewport/Content/0/messageJd"));
+                Assert.Equal("已点评", UI.Text("ClassWorkTool/List/Viewport/Content/0/CommentBtn/Text"));
+                UI.Click("ClassWorkTool/returnBtn");
+                Assert.Equal("待点评数量：<color='#FE9C21'>0</color>", UI.Text("ClassDetail/List/list/WorkMessage/WorkNum"));
+                UI.Click("ClassDetail/List/list/Students/list/ClassDetailStudentList[0]");
+                Assert.Equal(new[] { "NO:1003 已点评" }, Works());
+            });
+        }
+
+        [Fact]
         public void LevelBtn_opens_the_level_choice()
         {
             App.Run(() =>
@@ -237,6 +326,38 @@ namespace Tests
         {
             UI.Login(user, "123456");
             UI.Click("Main/Teacher/CommentBtn");
+        }
+
+        static void OpenClass(string search)
+        {
+            UI.Login("teacher", "123456");
+            UI.Click("Main/Teacher/ClassToolBtn");
+            UI.Type("ClassTool/SearchInput", search);
+            UI.Click("ClassTool/searchBtn");
+            UI.Click("ClassTool/List/Content/0");
+        }
+
+        /// <summary>Name and state of each student row of the homework.</summary>
+        static string[] Students()
+        {
+            var t = EngineHost.Find("StudentsWorkTool/List/Viewport/Content").transform;
+            var rows = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < t.childCount; i++)
+                if (t.GetChild(i).gameObject.activeSelf) rows.Add(UI.Text("StudentsWorkTool/List/Viewport/Content/StudentToolList[" + rows.Count + "]/User/Name") + " "
+                    + UI.Text("StudentsWorkTool/List/Viewport/Content/StudentToolList[" + rows.Count + "]/User/Type"));
+            return rows.ToArray();
+        }
+
+        static string Student(string name) { return "StudentsWorkTool/List/Viewport/Content/StudentToolList[" + Array.FindIndex(Students(), r => r.StartsWith(name + " ")) + "]"; }
+
+        /// <summary>Number and state of each shown row of a student's works.</summary>
+        static string[] Works()
+        {
+            var t = EngineHost.Find("ClassUserWorkTool/List/Viewport/Content").transform;
+            var rows = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < t.childCount; i++)
+                if (t.GetChild(i).gameObject.activeSelf) rows.Add(t.GetChild(i).Find("id/Text").GetComponent<UnityEngine.UI.Text>().text + " " + t.GetChild(i).Find("CommentBtn/Text").GetComponent<UnityEngine.UI.Text>().text);
+            return rows.ToArray();
         }
 
         static float Height(string path) { return EngineHost.Find(path).GetComponent<RectTransform>().sizeDelta.y; }
