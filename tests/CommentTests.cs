@@ -2,10 +2,12 @@
 // restart), the comment screen (sentences, recordings, text and voice comments, preview, submit) and the
 // class homework lists. teacher4's orders 1001 (ttl 5 s) and 1002 serve the timeout and submit jobs.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using AssemblyCSharp.Assets.Tool;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -30,8 +32,7 @@ namespace Tests
                 Assert.Equal(10 * 150 + 60, Height(Orders));
                 UI.Click(Row("NO:103"));
                 Assert.Equal("点评中-NO:103", UI.Text("CommentDetail/Title/Text"));
-                string left = UI.Text("CommentDetail/Message/orderTime/Text");
-                Assert.Matches("^(10分0|9分[0-9]+)秒$", left);
+                Assert.Matches("^(10分0|9分[0-9]+)秒$", UI.Text("CommentDetail/Message/orderTime/Text"));
                 Assert.True(EngineHost.WaitUntil(() => UI.Text("CommentDetail/Message/orderTime/Text").StartsWith("9分"), 3));
                 UI.Click("CommentDetail/returnBtn");
                 Assert.False(UI.Has("CommentDetail"));
@@ -164,13 +165,22 @@ namespace Tests
                 string sound = Card + "[3]/content/teacher/sound";
                 Assert.Equal("00分02秒", UI.Text(sound + "/time"));
                 Assert.Equal("已点评", UI.Text(Card + "[3]/title/type"));
+                UI.Click(Card + "[1]/content/user/sound/AddSoundBtn");
+                EngineHost.Press(Mic);
+                UI.Wait(1.3f);
+                EngineHost.Release(Mic);
+                EngineHost.Settle();
                 UI.Click("CommentDetail/preview/previewBtn");
                 Assert.Contains("点评1：</size></color>Sing it slowly.", UI.Text("CommentDetail/postMes/TeacherText"));
-                Assert.Equal("00:00 / 00:02", UI.Text("CommentDetail/postMes/TeacherAudio/Time"));
-                UI.Click("CommentDetail/postMes/TeacherAudio/PlayBtn");
-                Assert.True(UI.Has("CommentDetail/postMes/TeacherAudio/StopBtn"));
-                UI.Click("CommentDetail/postMes/TeacherAudio/StopBtn");
-                Assert.True(EngineHost.Find("CommentDetail/postMes/TeacherAudio/Slider").GetComponent<UnityEngine.UI.Slider>().value > 0);
+                const string Player = "CommentDetail/postMes/TeacherAudio/";
+                Assert.Equal("00:00 / 00:03", UI.Text(Player + "Time"));
+                var slider = EngineHost.Find(Player + "Slider").GetComponent<Slider>();
+                UI.Click(Player + "PlayBtn");
+                UI.Click(Player + "StopBtn");
+                Assert.True(slider.value > 0 && UI.Has(Player + "PlayBtn"));
+                UI.Click(Player + "PlayBtn");
+                Assert.True(EngineHost.WaitUntil(() => UI.Has(Player + "PlayBtn"), 5));
+                Assert.Equal(0, slider.value);
                 EngineHost.Click("CommentDetail/postMes/postBtn");
                 UI.WaitFor("提交成功");
                 EngineHost.Settle();
@@ -337,28 +347,21 @@ namespace Tests
             UI.Click("ClassTool/List/Content/0");
         }
 
-        /// <summary>Name and state of each student row of the homework.</summary>
-        static string[] Students()
+        /// <summary>Two texts of each shown row of a list, joined by a space.</summary>
+        static string[] Rows(string list, string first, string second)
         {
-            var t = EngineHost.Find("StudentsWorkTool/List/Viewport/Content").transform;
-            var rows = new System.Collections.Generic.List<string>();
+            var t = EngineHost.Find(list).transform;
+            var rows = new List<string>();
             for (int i = 0; i < t.childCount; i++)
-                if (t.GetChild(i).gameObject.activeSelf) rows.Add(UI.Text("StudentsWorkTool/List/Viewport/Content/StudentToolList[" + rows.Count + "]/User/Name") + " "
-                    + UI.Text("StudentsWorkTool/List/Viewport/Content/StudentToolList[" + rows.Count + "]/User/Type"));
+                if (t.GetChild(i).gameObject.activeSelf) rows.Add(t.GetChild(i).Find(first).GetComponent<Text>().text + " " + t.GetChild(i).Find(second).GetComponent<Text>().text);
             return rows.ToArray();
         }
+
+        static string[] Students() { return Rows("StudentsWorkTool/List/Viewport/Content", "User/Name", "User/Type"); }
 
         static string Student(string name) { return "StudentsWorkTool/List/Viewport/Content/StudentToolList[" + Array.FindIndex(Students(), r => r.StartsWith(name + " ")) + "]"; }
 
-        /// <summary>Number and state of each shown row of a student's works.</summary>
-        static string[] Works()
-        {
-            var t = EngineHost.Find("ClassUserWorkTool/List/Viewport/Content").transform;
-            var rows = new System.Collections.Generic.List<string>();
-            for (int i = 0; i < t.childCount; i++)
-                if (t.GetChild(i).gameObject.activeSelf) rows.Add(t.GetChild(i).Find("id/Text").GetComponent<UnityEngine.UI.Text>().text + " " + t.GetChild(i).Find("CommentBtn/Text").GetComponent<UnityEngine.UI.Text>().text);
-            return rows.ToArray();
-        }
+        static string[] Works() { return Rows("ClassUserWorkTool/List/Viewport/Content", "id/Text", "CommentBtn/Text"); }
 
         static float Height(string path) { return EngineHost.Find(path).GetComponent<RectTransform>().sizeDelta.y; }
 
@@ -369,7 +372,7 @@ namespace Tests
             for (int i = 0; i < t.childCount; i++)
             {
                 var row = t.GetChild(i);
-                if (row.gameObject.activeSelf && row.Find("id/Text").GetComponent<UnityEngine.UI.Text>().text == id) return Orders + "/" + row.name;
+                if (row.gameObject.activeSelf && row.Find("id/Text").GetComponent<Text>().text == id) return Orders + "/" + row.name;
             }
             throw new Exception("no order " + id + ":\n" + UI.Screen);
         }
