@@ -14,7 +14,6 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal float elapsed;
-        internal bool killed;
 
         internal float FullDuration { get { return loops < 0 ? float.PositiveInfinity : duration * loops; } }
 
@@ -31,7 +30,6 @@ namespace DG.Tweening
         }
         internal abstract void Apply(float t);
         internal abstract bool TargetGone { get; }
-        public void Kill() { killed = true; }
     }
 
     public class Tweener : Tween
@@ -99,7 +97,7 @@ namespace DG.Tweening
         {
             foreach (var t in running.ToArray())
             {
-                if (t.killed || t.TargetGone) { running.Remove(t); continue; }
+                if (t.TargetGone) { running.Remove(t); continue; }
                 t.elapsed += dt;
                 t.Goto(t.elapsed);
                 if (t.elapsed >= t.FullDuration) running.Remove(t);

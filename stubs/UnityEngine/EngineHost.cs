@@ -151,8 +151,6 @@ namespace UnityEngine
         public static void Press(string path)
         {
             var go = Find(path);
-            Input.pressed = true;
-            Input.downFrame = Engine.frameCount + 1;
             Each<IPointerDownHandler>(go, h => h.OnPointerDown(Pointer(go)));
         }
 
@@ -160,7 +158,6 @@ namespace UnityEngine
         public static void Release(string path)
         {
             var go = Find(path);
-            Input.pressed = false;
             Engine.mouseUpFrame = Engine.frameCount + 1;
             Each<IPointerUpHandler>(go, h => h.OnPointerUp(Pointer(go)));
             Each<IPointerClickHandler>(go, h => h.OnPointerClick(Pointer(go)));
@@ -194,7 +191,6 @@ namespace UnityEngine
         public static void Drag(string path, float dx, float dy)
         {
             var go = Find(path);
-            Input.pressed = true;
             Each<IPointerDownHandler>(go, h => h.OnPointerDown(Pointer(go)));
             Each<IBeginDragHandler>(go, h => h.OnBeginDrag(Pointer(go)));
             const int steps = 5;
@@ -205,7 +201,6 @@ namespace UnityEngine
                 Frame();
             }
             Each<IEndDragHandler>(go, h => h.OnEndDrag(Pointer(go)));
-            Input.pressed = false;
             Engine.mouseUpFrame = Engine.frameCount + 1;
             Each<IPointerUpHandler>(go, h => h.OnPointerUp(Pointer(go)));
         }

@@ -39,7 +39,6 @@ namespace UnityEngine.EventSystems
         }
 
         [SerializeField] List<Entry> m_Delegates = new List<Entry>();
-        public List<Entry> triggers { get { return m_Delegates; } set { m_Delegates = value; } }
 
         void Execute(EventTriggerType id, BaseEventData data)
         {

@@ -60,8 +60,6 @@ namespace UnityEngine.Events
         [SerializeField] internal List<PersistentCall> calls = new List<PersistentCall>();
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
 
-        public int GetPersistentEventCount() { return calls.Count; }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         protected void InvokeAll(params object[] args)
         {
@@ -74,7 +72,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { InvokeAll(); }
     }
 
@@ -82,7 +79,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { InvokeAll(arg0); }
     }
 }

@@ -58,20 +58,19 @@ namespace UnityEngine
         static readonly Dictionary<string, Sprite> placeholders = new Dictionary<string, Sprite>();
         public Texture2D texture { get; private set; }
         internal bool placeholder;
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
 
         /// <summary>A blank art asset named in prefab data.</summary>
         internal static Sprite Placeholder(string name)
         {
             Sprite s;
             if (!placeholders.TryGetValue(name, out s))
-                placeholders[name] = s = new Sprite { name = name, texture = new Texture2D(1, 1), rect = new Rect(0, 0, 1, 1), placeholder = true };
+                placeholders[name] = s = new Sprite { name = name, texture = new Texture2D(1, 1), placeholder = true };
             return s;
         }
     }
 
-    public enum AudioType { UNKNOWN = 0, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
+    public enum AudioType { MPEG = 13, WAV = 20 }
 
     public sealed class AudioClip : Object
     {
@@ -154,7 +153,6 @@ namespace UnityEngine
         public AudioClip clip { get { return current; } set { current = value; playing = false; offset = 0; } }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; }
-        public float volume { get; set; } = 1;
 
         float Elapsed { get { return offset + (playing ? Engine.unscaledTime - startedAt : 0); } }
         public bool isPlaying { get { return playing && current != null && (loop || Elapsed < current.length); } }
@@ -176,7 +174,6 @@ namespace UnityEngine
             playing = true;
         }
         public void Pause() { offset = time; playing = false; }
-        public void UnPause() { startedAt = Engine.unscaledTime; playing = true; }
         public void Stop() { offset = 0; playing = false; }
     }
 
@@ -197,7 +194,6 @@ namespace UnityEngine
             if (recording == null) return 0;
             return Math.Min(recording.samples, (int)((Engine.unscaledTime - startedAt) * recording.frequency));
         }
-        public static bool IsRecording(string deviceName) { return recording != null; }
         public static void End(string deviceName) { recording = null; }
     }
 }

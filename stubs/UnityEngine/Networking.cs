@@ -9,10 +9,7 @@ using System.Threading;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
@@ -38,7 +35,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get { return responseCode >= 400; } }
         public bool isDone { get { return operation != null && operation.isDone; } }
-        public float downloadProgress { get { return operation == null ? 0 : operation.progress; } }
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
@@ -54,7 +50,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent");
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             Interlocked.Increment(ref inFlight);
             new Thread(Run) { IsBackground = true }.Start();
             return operation;
@@ -137,13 +133,12 @@ namespace UnityEngine.Networking
         public void Dispose() { Abort(); }
     }
 
-    public abstract class DownloadHandler : IDisposable
+    public abstract class DownloadHandler
     {
         byte[] received;
         internal virtual void Receive(byte[] bytes) { received = bytes; }
         public byte[] data { get { return received; } }
         public string text { get { return received == null ? "" : Encoding.UTF8.GetString(received); } }
-        public void Dispose() { }
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
@@ -165,11 +160,10 @@ namespace UnityEngine.Networking
         }
     }
 
-    public abstract class UploadHandler : IDisposable
+    public abstract class UploadHandler
     {
         internal byte[] bytes;
         public byte[] data { get { return bytes; } }
-        public void Dispose() { }
     }
 
     public sealed class UploadHandlerRaw : UploadHandler

@@ -36,7 +36,6 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { Engine.KeepOnLoad(target); }
         public static Object Instantiate(Object original) { return Engine.Instantiate(original, null); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent); }
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -55,7 +54,6 @@ namespace UnityEngine
         internal bool inScene;
         internal bool keepOnLoad;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, true) { }
         internal GameObject(string name, bool rect, bool scene)
         {
@@ -96,19 +94,7 @@ namespace UnityEngine
                 if (!c.destroyed && c is T t) list.Add(t);
             return list.ToArray();
         }
-        public T GetComponentInChildren<T>()
-        {
-            var own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (var child in transform.children)
-            {
-                var found = child.go.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
         public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value); }
-        public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null); }
         public static GameObject Find(string name) { return Engine.Find(name); }
     }
 
@@ -120,10 +106,6 @@ namespace UnityEngine
         internal override string GetName() { return go.name; }
         internal override void SetName(string value) { go.name = value; }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -139,21 +121,15 @@ namespace UnityEngine
         internal bool awoken, started, enabledCalled;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            var m = Engine.FindMethod(GetType(), methodName, 0);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started"); return null; }
-            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
+            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Pending(this, methodName, Time.time + time)); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(p => p.owner == this); }
-        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(p => p.owner == this && p.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(p => p.owner == this && p.method == methodName); }
         public static void print(object message) { Debug.Log(message); }
     }
 

@@ -27,10 +27,6 @@ namespace UnityEngine
     {
         public static float time { get { return Engine.time; } }
         public static float deltaTime { get { return Engine.deltaTime; } }
-        public static float unscaledTime { get { return Engine.unscaledTime; } }
-        public static float unscaledDeltaTime { get { return Engine.unscaledDeltaTime; } }
-        public static float realtimeSinceStartup { get { return Engine.unscaledTime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
         public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = value; } }
     }
 
@@ -56,9 +52,7 @@ namespace UnityEngine
     {
         public static ILogger unityLogger { get; } = new Logger();
         public static void Log(object message) { unityLogger.Log(LogType.Log, message); }
-        public static void LogWarning(object message) { unityLogger.Log(LogType.Warning, message); }
         public static void LogError(object message) { unityLogger.Log(LogType.Error, message); }
-        public static void LogException(Exception exception) { unityLogger.Log(LogType.Exception, exception); }
     }
 
     public static class PlayerPrefs
@@ -88,13 +82,6 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is double d ? (int)d : defaultValue; }
-        public static void SetInt(string key, int value) { Set(key, (double)value); }
-        public static float GetFloat(string key, float defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is double d ? (float)d : defaultValue; }
-        public static void SetFloat(string key, float value) { Set(key, (double)value); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     public static class Screen
@@ -116,11 +103,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static bool pressed;
-        internal static int downFrame = -1;
         public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.mouseUpFrame == Engine.frameCount; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && downFrame == Engine.frameCount; }
-        public static bool GetMouseButton(int button) { return button == 0 && pressed; }
     }
 
     public static class Resources
@@ -138,7 +121,6 @@ namespace UnityEngine
             if (asset != null) loaded[path] = asset;
             return asset;
         }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 
     /// <summary>A prefab as data: nodes with name, active, pos, size, components and children.</summary>

@@ -16,10 +16,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Graphic : UIBehaviour
-    {
-        public bool raycastTarget = true;
-    }
+    public class Graphic : UIBehaviour { }
 
     public class MaskableGraphic : Graphic { }
 
@@ -114,10 +111,9 @@ namespace UnityEngine.UI
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] int m_Value;
-        public Text captionText;
         public DropdownEvent onValueChanged = new DropdownEvent();
 
-        public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
+        public List<OptionData> options { get { return m_Options; } set { m_Options = value; } }
         public int value
         {
             get { return m_Value; }
@@ -126,19 +122,12 @@ namespace UnityEngine.UI
                 value = Math.Max(0, Math.Min(value, m_Options.Count - 1));
                 if (m_Value == value) return;
                 m_Value = value;
-                RefreshShownValue();
                 onValueChanged.Invoke(value);
             }
         }
         public void AddOptions(List<string> options)
         {
             foreach (var o in options) m_Options.Add(new OptionData(o));
-            RefreshShownValue();
-        }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
-        public void RefreshShownValue()
-        {
-            if (captionText != null) captionText.text = m_Value < m_Options.Count ? m_Options[m_Value].text : "";
         }
     }
 
