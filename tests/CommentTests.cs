@@ -181,7 +181,7 @@ namespace Tests
                 UI.Click(Player + "PlayBtn");
                 Assert.True(EngineHost.WaitUntil(() => UI.Has(Player + "PlayBtn"), 5));
                 Assert.Equal(0, slider.value);
-                EngineHost.Click("CommentDetail/postMes/postBtn");
+                EngineHost.Click("CommentDetail/preview/postBtn");
                 UI.WaitFor("提交成功");
                 EngineHost.Settle();
                 Assert.False(UI.Has("CommentDetail"));
@@ -190,7 +190,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Dropped_edits_short_recordings_and_a_post_without_recording_change_nothing()
+        public void Dropped_edits_short_recordings_and_a_post_before_the_preview_change_nothing()
         {
             App.Run(() =>
             {
@@ -218,10 +218,10 @@ namespace Tests
                 UI.Type(Edit + "Text", "Very good");
                 UI.Click(Edit + "Text/trueBtn");
                 Assert.Equal("Very good", UI.Text(Card + "[0]/content/teacher/CommentText"));
+                EngineHost.Click("CommentDetail/preview/postBtn");
+                UI.WaitFor("评论和录音不能为空");
                 UI.Click("CommentDetail/preview/previewBtn");
                 Assert.False(UI.Has("CommentDetail/postMes/TeacherAudio"));
-                EngineHost.Click("CommentDetail/postMes/postBtn");
-                UI.WaitFor("评论和录音不能为空");
                 UI.Click("CommentDetail/returnBtn");
                 Assert.True(UI.Has("CommentDetail") && !UI.Has("CommentDetail/postMes"));
                 UI.Click("CommentDetail/returnBtn");
@@ -297,7 +297,7 @@ namespace Tests
                 EngineHost.Release(Mic);
                 EngineHost.Settle();
                 UI.Click("CommentDetail/preview/previewBtn");
-                EngineHost.Click("CommentDetail/postMes/postBtn");
+                EngineHost.Click("CommentDetail/preview/postBtn");
                 UI.WaitFor("提交成功");
                 EngineHost.Settle();
                 Assert.Equal(new[] { "小刚 <color='#71ADFA'>状态：已点评</color>", "小丽 状态：未提交" }, Students());
