@@ -116,6 +116,7 @@ public class MainController : BaseUI<UIType>
                 sex = UserData.Instance.user.sex,
                 phonenumber = UserData.Instance.user.phonenumber,
                 userName = UserData.Instance.user.userName,
+                avatar = UserData.Instance.user.avatar,
             });
         }
         else

@@ -237,6 +237,7 @@ public class TeacherEditController : BaseUI<UIType>
             teacherEditModel.sex = int.Parse(user.sex);
             teacherEditModel.phoneStr = user.phonenumber;
             teacherEditModel.userStr = user.userName;
+            teacherEditModel.userImg = user.avatar;
 
             // Edit mode shows the password-change fields and the fixed ID label. Create mode shows
             // the other pair.

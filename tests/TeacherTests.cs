@@ -95,6 +95,7 @@ namespace Tests
                 UI.Login("admin", "123456");
                 OpenDetail("Main/Admin/TeacherToolBtn", "edituser");
                 UI.Click("TeacherDetail/EditBtn");
+                Assert.Contains("HeadImg <t8.png", UI.Screen);
                 Assert.True(UI.Has("TeacherEdit/Data/girl/on") && !UI.Has("TeacherEdit/Data/boy/on"));
                 UI.Type("TeacherEdit/Data/NameInput", "吴编辑二");
                 UI.Type("TeacherEdit/Data/PhoneInput", "15900000088");
@@ -137,6 +138,7 @@ namespace Tests
                 UI.Login("t16", "123456");
                 UI.Click("Main/user");
                 Assert.Equal("韩老师", UI.Text("TeacherEdit/Data/NameInput"));
+                Assert.Contains("HeadImg <t16.png", UI.Screen);
                 Assert.Contains("t16", UI.Text("TeacherEdit/Data/IDNumber"));
                 Passwords("123456", "123", "1234");
                 Assert.Equal("两次密码不一致", Hint());
