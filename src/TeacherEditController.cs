@@ -91,6 +91,13 @@ public class TeacherEditController : BaseUI<UIType>
                     Singleton<UpLoad>.Instance.UpLoadFils<string>(NetWork.UpdateTeacherHeadImg, teacherEditModel.SetHeadUrl, null,
                         (str) =>
                         {
+                            // An empty result means the upload failed: nothing is saved.
+                            if (string.IsNullOrEmpty(str))
+                            {
+                                Singleton<UIManager>.Instance.CloseUI(UIType.Loading);
+                                Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, "上传失败");
+                                return;
+                            }
                             jsonData["avatar"] = str;
                             SystemIO.FileCoppy(teacherEditModel.SetHeadUrl, ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + str);
                             Singleton<WWWJson>.Instance.WWWPostJson<BaseData>(GetUIType(), NetWork.UpdateTeacherBasicById, jsonData, (BaseData json) =>
@@ -150,6 +157,12 @@ public class TeacherEditController : BaseUI<UIType>
                         Singleton<UpLoad>.Instance.UpLoadFils<string>(NetWork.UpdateTeacherHeadImg, teacherEditModel.SetHeadUrl, null,
                             (str) =>
                             {
+                                if (string.IsNullOrEmpty(str))
+                                {
+                                    Singleton<UIManager>.Instance.CloseUI(UIType.Loading);
+                                    Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, "上传失败");
+                                    return;
+                                }
                                 jsonData["avatar"] = str;
                                 SystemIO.FileCoppy(teacherEditModel.SetHeadUrl, ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + str);
                                 Singleton<WWWJson>.Instance.WWWPostJson<BaseData>(GetUIType(), NetWork.CreateTeacherByOrganization, jsonData, (BaseData json) =>

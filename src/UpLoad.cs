@@ -95,12 +95,12 @@ public class UpLoad : Singleton<UpLoad>
         
     }
     /// <summary>
-    /// Completion is signalled by the worker setting comString to a non-empty value; on a non-200
-    /// response or a failed request it stays empty, so the callback never fires.
+    /// Completion is signalled by the worker setting isUpLoad back to false; on a non-200 response
+    /// or a failed request comString stays empty, so the callback gets an empty result.
     /// </summary>
     public IEnumerator UpDataComplete()
     {
-        while (string.IsNullOrEmpty(comString))
+        while (isUpLoad)
         {
             yield return new WaitForEndOfFrame();
         }
@@ -160,7 +160,16 @@ public class UpLoad : Singleton<UpLoad>
         wr.Credentials = CredentialCache.DefaultCredentials;
 
         // 取出请求输入流，这儿就是连接上了，不过只能写不能读，http协议和tcp协议有点像，传输有方向的
-        rs = wr.GetRequestStream();
+        try
+        {
+            rs = wr.GetRequestStream();
+        }
+        catch (Exception ex)
+        {
+            Debug.Log("文件上传失败:" + ex);
+            isUpLoad = false;
+            return;
+        }
 
 
         string contentTypeTemp = "Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}";
@@ -355,7 +364,7 @@ public class UpLoad : Singleton<UpLoad>
         }
 
         // This loop runs at most once because every branch returns; an empty result, meaning the
-        // request failed, leaves isUpLoad set to true.
+        // request failed, frees the uploader below.
         while (!string.IsNullOrEmpty(result))
         {
             BaseData jsonMessage = JsonMapper.ToObject<BaseData>(result);
@@ -378,6 +387,7 @@ public class UpLoad : Singleton<UpLoad>
                     {
                         upNum++;
                         sendPost(_netWork, _filesData, _progress, _Action);
+                        return;
                     }
                     else
                     {
@@ -408,11 +418,12 @@ public class UpLoad : Singleton<UpLoad>
             }
             else
             {
-                // A non-200 code frees the uploader for a new call, but no callback is invoked.
+                // A non-200 code frees the uploader for a new call; the callback gets an empty result.
                 isUpLoad = false;
                 return;
             }
         }
+        isUpLoad = false;
     }
 
     /// <summary>

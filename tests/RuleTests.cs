@@ -1,8 +1,12 @@
 // Rules the jobs rest on, through the app's own code, without a screen.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
+using AssemblyCSharp.Assets.MVC;
+using AssemblyCSharp.Assets.Tool;
 using AssemblyCSharp.Assets.Tool.DownLoad;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -30,6 +34,36 @@ namespace Tests
             SystemIO.Encrypt(Key, Path.Combine(dir, "a.wav"), Path.Combine(dir, "b.wav"));
             Assert.True(SystemIO.Decrypt(Key, Path.Combine(dir, "b.wav"), Path.Combine(dir, "c.wav")));
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, File.ReadAllBytes(Path.Combine(dir, "c.wav")));
+            SystemIO.Encrypt(Key, Path.Combine(dir, "a.wav"), Path.Combine(dir, "a.wav"));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "b.wav")), File.ReadAllBytes(Path.Combine(dir, "a.wav")));
+            File.WriteAllBytes(Path.Combine(dir, "config"), new byte[0]);
+            SystemIO.FileClear(dir, "config");
+            Assert.Equal(new[] { "config" }, Directory.GetFiles(dir).Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void Downloads_tell_every_waiter_once_its_file_is_done_and_a_failed_batch_still_completes()
+        {
+            App.Run(() =>
+            {
+                var calls = new List<string>();
+                string web = ResourcePool.GetWebUserHeadImg(), id = ResourcePool.GetBDUserImg();
+                new DownLoadFile().DownLoadRes(new List<FileInfoData> { new FileInfoData(web + "t1.png", id), new FileInfoData(web + "none.png", id), new FileInfoData(web + "t2.png", id) },
+                    null, (path, error) => calls.Add("batch " + error));
+                // t2.png is fetched first, so it is not the batch's last file
+                new DownLoadFile().DownLoadRes(web + "t2.png", id, null, (path, error) => calls.Add("t2 " + File.Exists(ResourcePool.GetDownLoadFileDirectory(id) + "t2.png")));
+                new DownLoadFile().DownLoadRes(web + "none.png", id, null, (path, error) => calls.Add("none " + error));
+                new DownLoadFile().DownLoadRes(web + "t3.png", id, null, (path, error) => calls.Add("t3"));
+                var stopped = new DownLoadFile();
+                stopped.DownLoadRes(web + "t4.png", id, null, (path, error) => calls.Add("t4"));
+                new DownLoadFile().DownLoadRes(web + "t3.png", id, null, (path, error) => calls.Add("t3 waiter"));
+                stopped.StopDownLoad();
+                Assert.Empty(calls);
+                EngineHost.WaitUntil(() => calls.Count == 5, 15);
+                EngineHost.Run(1);
+                calls.Sort(System.StringComparer.Ordinal);
+                Assert.Equal(new[] { "batch 下载失败:image/userHeadImg/none.png", "none 下载失败:image/userHeadImg/none.png", "t2 True", "t3", "t3 waiter" }, calls);
+            });
         }
 
         [Fact]

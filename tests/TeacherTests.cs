@@ -207,6 +207,20 @@ namespace Tests
                 UI.Login("photo", "123456");
                 UI.WaitFor("user <head_9_");
             });
+            App.Run(() =>
+            {
+                UI.Login("photo", "123456");
+                UI.Click("Main/user");
+                EngineHost.PickedFile = Png(64, 48);
+                UI.Click("TeacherEdit/user");
+                UI.backend.Stop();
+                UI.Click("TeacherEdit/InputBtn");
+                UI.WaitFor("上传失败");
+                UI.WaitGone("上传失败");
+                UI.Click("TeacherEdit/InputBtn");
+                UI.WaitFor("上传失败");
+                Assert.False(UI.Has("Loading"));
+            });
         }
 
         static int Rows() { return EngineHost.Find("TeacherTool").GetComponent<TeacherToolModel>().rows.Count; }

@@ -24,21 +24,22 @@ namespace AssemblyCSharp.Assets.MVC
             byte[] _bytes = SystemIO.Decrypt(SystemIO.ReadFileOfByte(_url), Global.fileKey);
             AssetBundleCreateRequest request = AssetBundle.LoadFromMemoryAsync(_bytes);
             yield return request;
+            GameObject _obj = null;
             try
             {
                 AssetBundle bundle = request.assetBundle;
-                GameObject _obj = bundle.LoadAsset<GameObject>(_name);
+                _obj = bundle.LoadAsset<GameObject>(_name);
                 if (!abGameObject.ContainsKey(_url))
                 {
                     abGameObject.Add(_url, _obj);
                 }
                 bundle.Unload(false);
-                _Action(_obj);
             }
             catch (System.Exception e)
             {
                 Debug.Log(e + _url + "加载出错");
             }
+            _Action(_obj);
         }
         IEnumerator preLoadAction;
         public void PreloadAB(List<string> _Files,Action callback) {

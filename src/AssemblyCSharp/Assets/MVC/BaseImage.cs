@@ -15,7 +15,8 @@ namespace AssemblyCSharp.Assets.MVC
          public void WebImage(string _url, string id, int width, int height, System.Action<int, float> onProgress, System.Action<string, string> onComplete) {
             Debug.Log(_url);
             DownLoadFile web = new DownLoadFile();
-            web.DownLoadRes(_url, id, onProgress, onComplete);
+            // A picture that failed to download leaves the image as it is.
+            web.DownLoadRes(_url, id, onProgress, (_file, error) => { if (error == "") onComplete(_file, error); });
         }
 
 

@@ -21,6 +21,8 @@ namespace AssemblyCSharp.Assets.Tool
         private UnityWebRequest www = null;
         private AsyncOperation request = null;
         private Thread thread = null;
+        //正在下载的文件
+        private InfoData current = null;
         //多文件下载池
         private Stack<InfoData> stPool = new Stack<InfoData>();
         //下载完成集合
@@ -46,10 +48,10 @@ namespace AssemblyCSharp.Assets.Tool
                     if (!SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(id) + SystemIO.GetFileName(downPath)))
                     {
                         stPool.Push(new InfoData(downPath, ResourcePool.GetDownLoadFileDirectory(id)));
+                        // The path is marked as in progress until it is fetched, so later requests
+                        // for it wait instead of fetching again.
+                        ResourcePool.downReqMap.Add(downPath, null);
                     }
-                    // The path is marked as in progress even if the file is already on disk, so
-                    // later requests for it wait instead of fetching again.
-                    ResourcePool.downReqMap.Add(downPath, null);
                 }
                 else
                 {
@@ -58,8 +60,9 @@ namespace AssemblyCSharp.Assets.Tool
                         ResourcePool.downReqAction.Add(downPath, new List<Action<string, string>>());
                     }
                     // A second caller for a path already in progress is only queued here; the
-                    // owning job's DownLoad runs this callback when it succeeds.
+                    // owning job's DownLoad runs this callback once that file is done.
                     ResourcePool.downReqAction[downPath].Add(_complete);
+                    return;
                 }
             }
             if (stPool.Count > 0)
@@ -94,8 +97,8 @@ namespace AssemblyCSharp.Assets.Tool
                         if (!SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(paths[i].id) + SystemIO.GetFileName(paths[i].webPath)))
                         {
                             stPool.Push(new InfoData(paths[i].webPath, ResourcePool.GetDownLoadFileDirectory(paths[i].id)));
+                            ResourcePool.downReqMap.Add(paths[i].webPath, null);
                         }
-                        ResourcePool.downReqMap.Add(paths[i].webPath, null);
                     }
                 }
             }
@@ -122,7 +125,7 @@ namespace AssemblyCSharp.Assets.Tool
                 do
                 {
                     // Stack order means files are fetched last-pushed first.
-                    _infoData = stPool.Pop();
+                    _infoData = current = stPool.Pop();
                     string fileName = SystemIO.GetFileName(_infoData.webPath);
                     Debug.Log("https://files.example/server/" + _infoData.webPath);
                     using (www = UnityWebRequest.Get("https://files.example/server/" + _infoData.webPath))
@@ -145,6 +148,7 @@ namespace AssemblyCSharp.Assets.Tool
                             // call can retry it, and the loop moves on to the next file.
                             error = "下载失败:" + _infoData.webPath;
                             ResourcePool.downReqMap.Remove(_infoData.webPath);
+                            CallWaiters(_infoData.webPath, error);
                         }
                         else
                         {
@@ -162,9 +166,8 @@ namespace AssemblyCSharp.Assets.Tool
                                 SystemIO.SaveFile(SystemIO.Encrypt(bytes, Global.fileKey), _path, _fileName);
                             });
                             thread.Start();
-                            // File existence only shows the file was created, so there is an extra
-                            // 0.2 s wait before the thread is aborted.
-                            while (!SystemIO.IsExistsFile(_infoData.path + fileName))
+                            // The file is written in full before the thread is let go.
+                            while (thread.IsAlive)
                             {
                                 yield return new WaitForEndOfFrame();
                             }
@@ -172,41 +175,51 @@ namespace AssemblyCSharp.Assets.Tool
                             thread.Abort();
                             thread = null;
                             ResourcePool.downReqMap.Remove(_infoData.webPath);
+                            CallWaiters(_infoData.webPath, "");
                         }
                     }
                 } while (stPool.Count > 0);
+                current = null;
             }
             www.Dispose();
             www = null;
             isDownLoad = false;
             if (complete != null) {
-                // Callbacks run only if no file failed. _infoData is the last file popped, so only
-                // waiters on that path are notified.
-                if (error == "")
-                {
-                    complete(_infoData.webPath,error);
-                    if (ResourcePool.downReqAction.ContainsKey(_infoData.webPath) && ResourcePool.downReqAction[_infoData.webPath] != null)
-                    {
-                        for (int i = 0; i < ResourcePool.downReqAction[_infoData.webPath].Count; i++)
-                        {
-                            ResourcePool.downReqAction[_infoData.webPath][i](_infoData.webPath, error);
-                        }
-                        ResourcePool.downReqAction[_infoData.webPath].Clear();
-                    }
-                }
-                else 
+                // complete runs once every file is done, with the last failure message or an empty
+                // error; waiters were told as each of their files was done.
+                if (error != "")
                 {
                     Debug.Log(error);
                 }
+                complete(_infoData.webPath,error);
+            }
+        }
+
+        private static void CallWaiters(string webPath, string error)
+        {
+            if (ResourcePool.downReqAction.ContainsKey(webPath) && ResourcePool.downReqAction[webPath] != null)
+            {
+                for (int i = 0; i < ResourcePool.downReqAction[webPath].Count; i++)
+                {
+                    ResourcePool.downReqAction[webPath][i](webPath, error);
+                }
+                ResourcePool.downReqAction[webPath].Clear();
             }
         }
 
         public void StopDownLoad()
         {
             isDownLoad = false;
-            // This clears the shared maps for every job, not just this one.
-            ResourcePool.downReqMap.Clear();
-            ResourcePool.downReqAction.Clear();
+            // Only this job's paths are freed; other jobs keep their markers and waiters.
+            if (current != null)
+            {
+                ResourcePool.downReqMap.Remove(current.webPath);
+                current = null;
+            }
+            foreach (InfoData _infoData in stPool)
+            {
+                ResourcePool.downReqMap.Remove(_infoData.webPath);
+            }
             if (ie_downLoad != null)
             {
                 DDOLSingleton<CoroutineController>.Instance.StopCoroutine(ie_downLoad);

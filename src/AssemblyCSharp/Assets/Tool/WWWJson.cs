@@ -30,7 +30,7 @@ namespace AssemblyCSharp.Assets.Tool
             // Close removes both dictionary entries for this screen, so the ContainsKey checks
             // below always take the add branch right after it.
             Close(_type);
-            System.Collections.IEnumerator ie = sendPost<T>(_type, _netWork, System.Text.Encoding.Default.GetBytes(_data.ToJson()), _Action);
+            System.Collections.IEnumerator ie = sendPost<T>(_type, _netWork, System.Text.Encoding.UTF8.GetBytes(_data.ToJson()), _Action);
             if (!webs.ContainsKey(_type))
             {
 
@@ -78,7 +78,7 @@ namespace AssemblyCSharp.Assets.Tool
         public void WWWPostJson<T>(UIType _type, NetWork _netWork, string _str, Action<T> _Action)
         {
             Close(_type);
-            System.Collections.IEnumerator ie = sendPost<T>(_type, _netWork, System.Text.Encoding.Default.GetBytes(_str), _Action);
+            System.Collections.IEnumerator ie = sendPost<T>(_type, _netWork, System.Text.Encoding.UTF8.GetBytes(_str), _Action);
 
             if (!webs.ContainsKey(_type))
             {

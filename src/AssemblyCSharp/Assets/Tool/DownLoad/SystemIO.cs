@@ -249,7 +249,7 @@ namespace AssemblyCSharp.Assets.Tool.DownLoad
         /// <returns></returns>
         public static string ErasePostfix(string filePath)
         {
-            return filePath.Substring(0, filePath.LastIndexOf('.'));
+            return filePath.LastIndexOf('.') < 0 ? filePath : filePath.Substring(0, filePath.LastIndexOf('.'));
         }
         /// <summary>
         /// 获取后缀
@@ -258,7 +258,7 @@ namespace AssemblyCSharp.Assets.Tool.DownLoad
         /// <returns></returns>
         public static string GetPostFix(string filePath)
         {
-            return filePath.Substring(filePath.LastIndexOf('.'), filePath.Length - filePath.LastIndexOf('.'));
+            return filePath.LastIndexOf('.') < 0 ? "" : filePath.Substring(filePath.LastIndexOf('.'), filePath.Length - filePath.LastIndexOf('.'));
         }
         #endregion
         public static byte[] GetFileBytes(string _path)
@@ -350,6 +350,7 @@ namespace AssemblyCSharp.Assets.Tool.DownLoad
                 fsout.Close();
                 if (IsExistsFile(writefile + "temp"))
                 {
+                    RemoveFile(writefile);
                     File.Move(writefile + "temp", writefile);
                     RemoveFile(writefile + "temp");
                 }
