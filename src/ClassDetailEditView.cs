@@ -56,6 +56,9 @@ public class ClassDetailEditView : MonoBehaviour {
             teacherObjs[i].transform.Find("removeBtn").gameObject.SetActive(true);
             // A copy of i for the callbacks below; capturing i itself would see its final value.
             int num = i;
+            // The row and its avatar are kept for the callback, since a redraw may replace both.
+            GameObject row = teacherObjs[num];
+            string avatar = _list[num].avatar;
             // A cached avatar file is used directly; otherwise it is downloaded to the cache and
             // loaded when the download calls back.
             if(SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[num].avatar))
@@ -66,9 +69,9 @@ public class ClassDetailEditView : MonoBehaviour {
             {
                 BaseImage.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + _list[num].avatar, ResourcePool.GetBDUserImg(), 120, 120, null, delegate (string _file, string error)
                 {
-                    if (teacherObjs[num].transform.GetComponent<Image>() != null)
+                    if (row != null)
                     {
-                        teacherObjs[num].transform.GetComponent<Image>().sprite = BaseImage.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[num].avatar, 120, 120);
+                        row.transform.GetComponent<Image>().sprite = BaseImage.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + avatar, 120, 120);
                     }
                 });
             }
@@ -126,6 +129,8 @@ public class ClassDetailEditView : MonoBehaviour {
             studentObjs[i].transform.Find("Message").GetComponent<Text>().text = "性别：" + _list[i].userSex + "  年龄："+ _list[i].userAge+"岁";
             studentObjs[i].transform.Find("removeBtn").gameObject.SetActive(true);
             int num = i;
+            GameObject row = studentObjs[num];
+            string headImg = _list[num].userHeadImg;
             if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[num].userHeadImg))
             {
                 studentObjs[num].transform.GetComponent<Image>().sprite = BaseImage.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[num].userHeadImg,120,120);
@@ -134,9 +139,9 @@ public class ClassDetailEditView : MonoBehaviour {
             {
                 BaseImage.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + _list[num].userHeadImg, ResourcePool.GetBDUserImg(), 120,120, null, delegate (string _file, string error)
                 {
-                    if (studentObjs[num].transform.GetComponent<Image>() != null)
+                    if (row != null)
                     {
-                        studentObjs[num].transform.GetComponent<Image>().sprite = BaseImage.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[num].userHeadImg, 120, 120);
+                        row.transform.GetComponent<Image>().sprite = BaseImage.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120, 120);
                     }
                 });
             }

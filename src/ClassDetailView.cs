@@ -46,6 +46,9 @@ public class ClassDetailView : MonoBehaviour
             teacherObjs[i].transform.localPosition = new Vector2(-210, -i * 100);
             teacherObjs[i].transform.Find("Name").GetComponent<Text>().text = "老师名称：" + _list[i].nickName;
             int index = i;
+            // The row and its avatar are kept for the callback, since a rebuild may replace both.
+            GameObject row = teacherObjs[index];
+            string avatar = _list[index].avatar;
             if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].avatar))
             {
                 print(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].avatar);
@@ -61,12 +64,10 @@ public class ClassDetailView : MonoBehaviour
                     null,
                     (_file, error) =>
                     {
-                        // Runs when the download finishes and reads teacherObjs at index then. If
-                        // the list has been rebuilt and is shorter, this index can go past its
-                        // end.
-                        if (teacherObjs[index].transform.GetComponent<Image>() != null)
+                        // Runs when the download finishes; a row destroyed by a rebuild is skipped.
+                        if (row != null)
                         {
-                            teacherObjs[index].transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg())+ _list[index].avatar,120,120);
+                            row.transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg())+ avatar,120,120);
                         }
                     });
             }
@@ -95,6 +96,8 @@ public class ClassDetailView : MonoBehaviour
             
             studentObjs[i].transform.Find("btn").gameObject.SetActive(true);
             int index = i;
+            GameObject row = studentObjs[index];
+            string headImg = _list[index].userHeadImg;
             if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].userHeadImg))
             {
                 studentObjs[index].transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].userHeadImg, 120, 120);
@@ -109,9 +112,9 @@ public class ClassDetailView : MonoBehaviour
                     null,
                     (_file, error) =>
                     {
-                        if (studentObjs[index].transform.GetComponent<Image>() != null)
+                        if (row != null)
                         {
-                            studentObjs[index].transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].userHeadImg, 120, 120);
+                            row.transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120, 120);
                         }
                     });
             }

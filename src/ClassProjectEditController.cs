@@ -95,11 +95,12 @@ public class ClassProjectEditController : BaseUI<UIType>
         for (int i = 0; i < _courseList.Count; i++)
         {
             // Keeps the part before the first "_" and adds a comma after each name. The Substring
-            // below then removes the final comma.
+            // below then removes the final comma, when there is a name.
             classProjectEditModel.contentStr += System.Text.RegularExpressions.Regex.Split(_courseList[i], "_",
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase)[0] + ",";
         }
-        classProjectEditModel.contentStr = classProjectEditModel.contentStr.Substring(0, classProjectEditModel.contentStr.Length - 1);
+        if (_courseList.Count > 0)
+            classProjectEditModel.contentStr = classProjectEditModel.contentStr.Substring(0, classProjectEditModel.contentStr.Length - 1);
     }
 
     public void AddProject(bool _isLock,

@@ -69,19 +69,25 @@ public class ClassProjectView : MonoBehaviour
                 {
                     objs1[j].transform.Find("type").gameObject.SetActive(true);
                 }
+                else
+                {
+                    objs1[j].transform.Find("type").gameObject.SetActive(false);
+                }
             }
             // Copy of i so each click handler keeps its own unit instead of the loop's final
             // value.
             int i1 = i;
-            // Pooled rows can come back with a Button already attached. Adding the listener only
-            // when no Button exists stops clicks from stacking.
+            // Pooled rows can come back with a Button already attached, so its earlier listener is
+            // replaced with this unit's.
             if (!objs[i1].transform.Find("openBtn").GetComponent<Button>())
             {
-                objs[i].transform.Find("openBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
-                {
-                    GetComponent<ClassProjectController>().PostUnLock(_list[i1],objs[i1]);
-                });
+                objs[i].transform.Find("openBtn").gameObject.AddComponent<Button>();
             }
+            objs[i1].transform.Find("openBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+            objs[i1].transform.Find("openBtn").GetComponent<Button>().onClick.AddListener(() =>
+            {
+                GetComponent<ClassProjectController>().PostUnLock(_list[i1],objs[i1]);
+            });
             // Places the divider below the last tile row. With one row (j1=0) it sits at -150, so
             // this unit takes 200 of height.
             objs[i].transform.Find("line").transform.localPosition = new Vector2(objs[i].transform.Find("line").transform.localPosition.x, -70 - (j1 + 1) * 60 - 20);

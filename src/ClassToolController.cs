@@ -232,25 +232,25 @@ public class ClassToolController : BaseUI<UIType>
             case Identity.adminteacher:
                 _netWork = NetWork.GetClassInfoListByParams;
                 // typeState is sent as-is; an empty string asks for all statuses. searchString is
-                // appended without encoding.
-                _netWorkStr = "classStartsStatus=" + typeState + "&organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&roleId=" + (int)DDOLSingleton<UserData>.Instance.thisIdentity + "&pageNum=" + classToolModel.page + "&pageSize=" + classToolModel.size + "&param=" + classToolModel.searchString;
+                // URL-encoded.
+                _netWorkStr = "classStartsStatus=" + typeState + "&organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&roleId=" + (int)DDOLSingleton<UserData>.Instance.thisIdentity + "&pageNum=" + classToolModel.page + "&pageSize=" + classToolModel.size + "&param=" + System.Uri.EscapeDataString(classToolModel.searchString ?? "");
                 break;
             case Identity.layoutteacher:
                 _netWork = NetWork.GetClassInfoListByParams;
-                _netWorkStr = "classStartsStatus=" + typeState + "&organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&roleId=" + (int)DDOLSingleton<UserData>.Instance.thisIdentity + "&pageNum=" + classToolModel.page + "&pageSize=" + classToolModel.size + "&param=" + classToolModel.searchString;
+                _netWorkStr = "classStartsStatus=" + typeState + "&organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&roleId=" + (int)DDOLSingleton<UserData>.Instance.thisIdentity + "&pageNum=" + classToolModel.page + "&pageSize=" + classToolModel.size + "&param=" + System.Uri.EscapeDataString(classToolModel.searchString ?? "");
                 break;
             // Only teachers send their own userId, which narrows the list to their classes; admin
             // and layout roles see the whole organisation.
             case Identity.teacher:
                 _netWork = NetWork.GetClassInfoListByParams;
-                _netWorkStr = "classStartsStatus=" + typeState + "&organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&userId=" + DDOLSingleton<UserData>.Instance.user.userId + "&roleId=" + (int)DDOLSingleton<UserData>.Instance.thisIdentity + "&pageNum=" + classToolModel.page + "&pageSize=" + classToolModel.size + "&param=" + classToolModel.searchString;
+                _netWorkStr = "classStartsStatus=" + typeState + "&organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&userId=" + DDOLSingleton<UserData>.Instance.user.userId + "&roleId=" + (int)DDOLSingleton<UserData>.Instance.thisIdentity + "&pageNum=" + classToolModel.page + "&pageSize=" + classToolModel.size + "&param=" + System.Uri.EscapeDataString(classToolModel.searchString ?? "");
                 break;
         }
         Singleton<WWWJson>.Instance.WWWGetJson<ClassData>(GetUIType(), _netWork, _netWorkStr, (ClassData json) =>
         {
             Singleton<UIManager>.Instance.CloseUI(UIType.Loading, 0);
             // Only a 200 code is treated as success; any other code shows the server message in a
-            // popup and leaves the rows and paging state as they were.
+            // popup and puts the rows and paging state back as they were.
             if (json.code == 200)
             {
                 if (json.rows == null)
@@ -299,6 +299,8 @@ public class ClassToolController : BaseUI<UIType>
             }
             else
             {
+                classToolModel.page--;
+                isload = false;
                 Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, new object[] { json.msg });
             }
         });
@@ -349,6 +351,8 @@ public class ClassToolController : BaseUI<UIType>
                 {
                     classToolModel.rows.Clear();
                 }
+                // The shown rows go with the old list.
+                Clear();
                 OnLoad();
             }
         }

@@ -27,7 +27,7 @@ public class ClassToolView : MonoBehaviour
                 ResourcePool.GetBDFirmImg(), 120, 120, null,
             delegate (string _file, string error)
             {
-                if (transform.Find("icon").GetComponent<Image>() != null)
+                if (this != null && transform.Find("icon").GetComponent<Image>() != null)
                 {
                     transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + DDOLSingleton<UserData>.Instance.GetFirm(DDOLSingleton<UserData>.Instance.thisFirmId).organizationImg, 120, 120);
                 }
@@ -84,13 +84,15 @@ public class ClassToolView : MonoBehaviour
         }
         else
         {
+            string avatar = classToolModel.rows[_id].avatar;
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + classToolModel.rows[_id].avatar,
                 ResourcePool.GetBDUserImg(), 120, 120, null,
             delegate (string _file, string error)
             {
-                if (prefab.transform.Find("User").GetComponent<Image>() != null)
+                // The pooled row may show another class by now, or the list may have been reloaded.
+                if (prefab.name == _id.ToString() && _id < classToolModel.rows.Count && classToolModel.rows[_id].avatar == avatar)
                 {
-                    prefab.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + classToolModel.rows[_id].avatar, 120, 120);
+                    prefab.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + avatar, 120, 120);
                 }
             });
         }

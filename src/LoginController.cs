@@ -87,7 +87,6 @@ public class LoginController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
                             Global.token = json.token;
                             PlayerPrefs.SetString("token", Global.token);
                             PlayerPrefs.SetString("user", loginModel.user.text);
-                            PlayerPrefs.SetString("passWord", loginModel.passWord.text);
                             AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<GetInfoData>(GetUIType(), NetWork.GetInfo, "", (GetInfoData jsonData) =>
                             {
                                 if (jsonData.code == 200)

@@ -52,9 +52,8 @@ public class MainController : BaseUI<UIType>
                 mainModel.userHeadUrl = UserData.Instance.user.avatar;
                 mainModel.userId = UserData.Instance.user.userId.ToString();
                 // On first entry no role is chosen, so the first role and its first organisation
-                // become the default; this assumes at least one role with a non-empty organisation
-                // list.
-                if (UserData.Instance.thisIdentity == Identity.none)
+                // become the default, when that role has an organisation.
+                if (UserData.Instance.thisIdentity == Identity.none && UserData.Instance.user.roles.Count > 0 && UserData.Instance.user.roles[0].organizationIdList.Count > 0)
                 {
                     UserData.Instance.thisIdentity = UserData.Instance.user.roles[0].identity;
                     print(UserData.Instance.user.roles[0].organizationIdList[0]);

@@ -116,6 +116,9 @@ public class MainView : MonoBehaviour {
     /// </summary>
     private void FirmChange(FirmData.FirmInfo _data)
     {
+        // Without a role there is no organisation to show.
+        if (_data == null)
+            return;
         transform.Find("firm").GetComponent<UnityEngine.UI.Text>().text = _data.organizationName;
         if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + _data.organizationImg))
         {
@@ -125,7 +128,7 @@ public class MainView : MonoBehaviour {
         {
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + _data.organizationImg, ResourcePool.GetBDFirmImg(), 120, 120, null, (_file, error) =>
             {
-                if (transform.Find("firm/Image").GetComponent<UnityEngine.UI.Image>() != null)
+                if (this != null && transform.Find("firm/Image").GetComponent<UnityEngine.UI.Image>() != null)
                 {
                     transform.Find("firm/Image").GetComponent<UnityEngine.UI.Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + _data.organizationImg, 120, 120);
                 }

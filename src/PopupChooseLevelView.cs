@@ -39,20 +39,22 @@ public class PopupChooseLevelView : MonoBehaviour
             popupChooseLevelModel.objs[i].transform.Find("type").gameObject.SetActive(false);
             popupChooseLevelModel.objs[i].transform.Find("Label").GetComponent<Text>().text = "Lv." + _list[i];
             // Pooled toggles can come back already holding a Button from an earlier use; the check
-            // stops a second Button and a second listener being added.
+            // stops a second Button being added, and its earlier listener is replaced.
             if (!popupChooseLevelModel.objs[i].GetComponent<Button>())
             {
-                popupChooseLevelModel.objs[i].gameObject.AddComponent<Button>().onClick.AddListener(() => {
-
-                    // Only one level is marked at a time: every "type" marker is cleared before
-                    // the clicked one is shown.
-                    for (int j = 0; j < popupChooseLevelModel.objs.Count; j++)
-                    {
-                        popupChooseLevelModel.objs[j].transform.Find("type").gameObject.SetActive(false);
-                    }
-                    popupChooseLevelModel.objs[n].transform.Find("type").gameObject.SetActive(true);
-                });
+                popupChooseLevelModel.objs[i].gameObject.AddComponent<Button>();
             }
+            popupChooseLevelModel.objs[i].GetComponent<Button>().onClick.RemoveAllListeners();
+            popupChooseLevelModel.objs[i].GetComponent<Button>().onClick.AddListener(() => {
+
+                // Only one level is marked at a time: every "type" marker is cleared before
+                // the clicked one is shown.
+                for (int j = 0; j < popupChooseLevelModel.objs.Count; j++)
+                {
+                    popupChooseLevelModel.objs[j].transform.Find("type").gameObject.SetActive(false);
+                }
+                popupChooseLevelModel.objs[n].transform.Find("type").gameObject.SetActive(true);
+            });
         }
     }
 

@@ -43,18 +43,21 @@ public class PopupClassAddProjectView : MonoBehaviour
             popupClassAddProjectModel.objs[i].transform.Find("type").gameObject.SetActive(false);
             // The label shows the part of the course's system name before the first "_".
             popupClassAddProjectModel.objs[i].transform.Find("Label").GetComponent<Text>().text = Regex.Split(ResourcePool.GetCourse(_list[i].taskReadNumber).readSystemName, "_", RegexOptions.IgnoreCase)[0];
+            // A pooled toggle keeps its Button, so its earlier listener is replaced with this one.
             if (!popupClassAddProjectModel.objs[i].GetComponent<Button>())
             {
-                popupClassAddProjectModel.objs[i].gameObject.AddComponent<Button>().onClick.AddListener(() =>
-                {
-                    transform.Find("Popup/list/ToggleInputField/type").gameObject.SetActive(false);
-                    for (int j = 0; j < popupClassAddProjectModel.objs.Count; j++)
-                    {
-                        popupClassAddProjectModel.objs[j].transform.Find("type").gameObject.SetActive(false);
-                    }
-                    popupClassAddProjectModel.objs[index].transform.Find("type").gameObject.SetActive(true);
-                });
+                popupClassAddProjectModel.objs[i].gameObject.AddComponent<Button>();
             }
+            popupClassAddProjectModel.objs[i].GetComponent<Button>().onClick.RemoveAllListeners();
+            popupClassAddProjectModel.objs[i].GetComponent<Button>().onClick.AddListener(() =>
+            {
+                transform.Find("Popup/list/ToggleInputField/type").gameObject.SetActive(false);
+                for (int j = 0; j < popupClassAddProjectModel.objs.Count; j++)
+                {
+                    popupClassAddProjectModel.objs[j].transform.Find("type").gameObject.SetActive(false);
+                }
+                popupClassAddProjectModel.objs[index].transform.Find("type").gameObject.SetActive(true);
+            });
         }
         // The custom-input toggle goes right after the last option; with 10 options it sits at
         // (300, -2 * 70 - 20 = -160).

@@ -34,14 +34,14 @@ public class UpDataViewController : BaseUI<UIType>
         // updates cannot be skipped.
         bool isupdate = true;
         string[] c = new string[] { "." };
-        // Both versions need at least two dot-separated parts or the indexing below throws.
+        // A version without a minor part counts as a different minor version.
         string[] win = versionNumber.Split(c, System.StringSplitOptions.None);
         string[] local = (Application.version).Split(c, System.StringSplitOptions.None);
         if (win[0] != local[0])
         {
             isupdate = false;
         }
-        if (win[1] != local[1])
+        if (win.Length < 2 || local.Length < 2 || win[1] != local[1])
         {
             isupdate = false;
         }

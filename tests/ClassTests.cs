@@ -333,6 +333,23 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void Student_rows_drawn_again_while_their_avatars_download_keep_to_the_new_rows()
+        {
+            App.Run(() =>
+            {
+                Open("teacher", "Teacher/ClassToolBtn");
+                Search("启航");
+                EngineHost.Click("ClassTool/List/Content/0");
+                Assert.True(EngineHost.WaitUntil(() => UI.Has(Detail + "Students/list/ClassDetailStudentList[3]"), 10));
+                var model = EngineHost.Find("ClassDetail").GetComponent<ClassDetailModel>();
+                model.rowsStudents = model.rowsStudents.Take(1).ToList();
+                EngineHost.Settle();
+                Assert.False(UI.Has(Detail + "Students/list/ClassDetailStudentList[1]"));
+                UI.WaitFor("ClassDetailStudentList <s1.png");
+            });
+        }
+
         static void Open(string user, string button)
         {
             UI.Login(user, "123456");

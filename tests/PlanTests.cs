@@ -141,6 +141,18 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void Plan_editor_of_a_level_without_courses_opens_with_no_course_names()
+        {
+            App.Run(() =>
+            {
+                OpenDetail("InItClassBtn", "五级");
+                UI.Click(Detail + "Project/SetProjectBtn");
+                Assert.Equal("Lv.5", UI.Text("ClassProjectEdit/List/Content/Level"));
+                Assert.Equal("", UI.Text("ClassProjectEdit/List/Content/Courses"));
+            });
+        }
+
         static void OpenDetail(string stage, string search)
         {
             UI.Login("scheduler", "123456");

@@ -37,6 +37,8 @@ namespace Tests
                 Assert.False(UI.Has("Main/Admin") || UI.Has("Main/identityBtn"));
                 var cached = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "Data", "UserImg", "t4.png"));
                 Assert.NotEqual(0x89, cached[0]);
+                Assert.Equal("teacher", PlayerPrefs.GetString("user"));
+                Assert.Equal("", PlayerPrefs.GetString("passWord"));
             });
         }
 
@@ -93,6 +95,7 @@ namespace Tests
                 UI.Click("UpDataView/Panel/GotoStoreBtn");
                 Assert.Contains(EngineHost.DeviceLog, l => l.Contains("startActivity") && l.Contains("market://details?id="));
             }, version: "2.0.0", data: data);
+            App.Run(() => Assert.True(UI.Has("UpDataView/Panel/GotoStoreBtn") && !UI.Has("UpDataView/Panel/CloseBtn")), version: "1");
         }
 
         [Fact]

@@ -61,6 +61,8 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
 
 
+        public void RemoveAllListeners() { listeners.Clear(); }
+
         protected void InvokeAll(params object[] args)
         {
             foreach (var c in calls.ToArray()) c.Invoke(args);
