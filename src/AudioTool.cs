@@ -44,7 +44,7 @@ public class AudioTool : MonoBehaviour
         }
     }
 
-    public void Play()
+    public virtual void Play()
     {
         // Stops every registered tool, this one included, before playing, which also fires each
         // tool's stop callback.
@@ -59,7 +59,7 @@ public class AudioTool : MonoBehaviour
         }
     }
 
-    public void Stop()
+    public virtual void Stop()
     {
         audio.Stop();
         isPlay = false;

@@ -54,7 +54,7 @@ public class AudioToolSlider : AudioTool
     /// Resumes from the slider position, so a drag while paused sets where playback restarts. For
     /// example, a value of 0.5 on a 60 second clip starts at 30 seconds.
     /// </summary>
-    protected void Play()
+    public override void Play()
     {
         StopAll();
         audio.time = slider.value * audio.clip.length;
@@ -72,7 +72,7 @@ public class AudioToolSlider : AudioTool
     /// <summary>
     /// Pause keeps the audio time, unlike the base class Stop.
     /// </summary>
-    protected void Stop()
+    public override void Stop()
     {  
         audio.Pause();
         StopCoroutine("AudioCoroutines");

@@ -42,6 +42,22 @@ namespace Tests
         }
 
         [Fact]
+        public void Preloading_skips_a_recording_that_does_not_decode_and_still_calls_back()
+        {
+            App.Run(() =>
+            {
+                string bad = Path.Combine(Application.persistentDataPath, "bad.wav"), good = Path.Combine(Application.persistentDataPath, "good.wav");
+                Directory.CreateDirectory(Application.persistentDataPath);
+                File.WriteAllBytes(bad, new byte[] { 1, 2, 3, 4 });
+                File.WriteAllBytes(good, WavUtility.FromAudioClip(AudioClip.Create("a", 1600, 1, 16000, false), out _, false));
+                bool done = false;
+                Singleton<BaseMusic>.Instance.PreloadAudioClips(new List<string> { bad, good }, () => done = true);
+                Assert.True(EngineHost.WaitUntil(() => done, 5));
+                Assert.Equal(0.1f, Singleton<BaseMusic>.Instance.GetAudioClip(good).length, 3);
+            });
+        }
+
+        [Fact]
         public void Downloads_tell_every_waiter_once_its_file_is_done_and_a_failed_batch_still_completes()
         {
             App.Run(() =>

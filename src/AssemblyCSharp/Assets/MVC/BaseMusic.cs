@@ -351,14 +351,22 @@ namespace AssemblyCSharp.Assets.MVC
                 }
                 else
                 {
-                    var clip = DownloadHandlerAudioClip.GetContent(web);
-                    clip.name = _Files[i];
-                    // For a duplicate path the first loaded clip is kept.
-                    if (!audioClips.ContainsKey(_Files[i]))
+                    try
                     {
-                        audioClips.Add(_Files[i], clip);
+                        var clip = DownloadHandlerAudioClip.GetContent(web);
+                        clip.name = _Files[i];
+                        // For a duplicate path the first loaded clip is kept.
+                        if (!audioClips.ContainsKey(_Files[i]))
+                        {
+                            audioClips.Add(_Files[i], clip);
+                        }
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.Log(e.Message);
                     }
                 }
+                web.Dispose();
             }
             callback();
         }

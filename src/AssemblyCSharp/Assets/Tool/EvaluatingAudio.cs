@@ -135,7 +135,8 @@ namespace AssemblyCSharp.Assets.Tool
             }
             catch (Exception ex)
             {
-                if (time > 0)
+                // A deliberate abort by ResetLink neither reconnects nor is reported as a failure.
+                if (time > 0 && !resetLink)
                 {
                     ws.Abort();
                     WebSocket();
@@ -143,9 +144,10 @@ namespace AssemblyCSharp.Assets.Tool
                 }
                 else if(!resetLink)
                 {
-                    // The failure reply is the sentence plus a fixed suffix. It is skipped after
-                    // ResetLink, so a deliberate abort is not reported as a failure.
+                    // The failure reply is the sentence plus a fixed suffix. The link is then over,
+                    // so a waiting onOpen stops.
                     CallBackevaluatingAudio(evaluatingText + "小鹿走神了！");
+                    resetLink = true;
                 }
                 Debug.Log(ex.Message);
             }
@@ -193,13 +195,18 @@ namespace AssemblyCSharp.Assets.Tool
                 //连接成功继续发送文本
                 while (!isSocket)
                 {
+                    // Every connection attempt failed or the link was reset: nothing is sent.
+                    if (resetLink)
+                        return;
                     await Task.Delay(intervel);
                 }
 
+                // The file is read before the setup message, so a retry after a read error does
+                // not send that message twice.
+                byte[] arr = File.ReadAllBytes(SavePathTemp);
                 //发送
                 ssb(text);
                 //发送音频
-                byte[] arr = File.ReadAllBytes(SavePathTemp);
                 if (arr == null)
                     return;
                 pcmSize = arr.Length;
@@ -247,26 +254,38 @@ namespace AssemblyCSharp.Assets.Tool
             catch (FileNotFoundException)
             {
                 // FileNotFoundException derives from IOException, so this catch must stay above
-                // that one, or a missing file would be retried.
-                ResetLink();
+                // that one, or a missing file would be retried. The failure is reported unless
+                // the link was already reset, then the link is reset.
                 if (!resetLink)
                 {
                     CallBackevaluatingAudio(evaluatingText + "小鹿走神了！");
                 }
+                ResetLink();
             }
             catch (IOException)
             {
-                // Other I/O errors restart the whole send, including the wait for isSocket and the
-                // ssb message.
-                onOpen(text, pathStr);
+                // Other I/O errors restart the whole send while retries are left, then fail like
+                // the other errors.
+                if (time-- > 0)
+                {
+                    onOpen(text, pathStr);
+                }
+                else
+                {
+                    if (!resetLink)
+                    {
+                        CallBackevaluatingAudio(evaluatingText + "小鹿走神了！");
+                    }
+                    ResetLink();
+                }
             }
             catch (Exception)
             {
-                ResetLink();
                 if (!resetLink)
                 {
                     CallBackevaluatingAudio(evaluatingText + "小鹿走神了！");
                 }
+                ResetLink();
             }
         }
         //发送消息
@@ -297,7 +316,8 @@ namespace AssemblyCSharp.Assets.Tool
 
         private void onSend(string json)
         {
-            ws.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(json)), WebSocketMessageType.Binary, true, ct);
+            // Waits for the send, since a socket takes one send at a time; a failure reaches onOpen's catch.
+            ws.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(json)), WebSocketMessageType.Binary, true, ct).Wait();
         }
 
 
@@ -389,8 +409,8 @@ namespace AssemblyCSharp.Assets.Tool
         /// </summary>
         public void ResetLink()
         {
-            // Set before Abort so that, once retries are spent, the WebSocket catch suppresses the
-            // failure reply.
+            // Set before Abort so that the WebSocket catch neither reconnects nor sends the failure
+            // reply.
             resetLink = true;
             ws.Abort();
         }

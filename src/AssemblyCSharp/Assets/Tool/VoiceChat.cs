@@ -66,6 +66,12 @@ namespace AssemblyCSharp.Assets.Tool
                 isRecording = true;
 
                 yield return AudioRecordResultState.Success;
+                // VoiceChat is no behaviour, so this coroutine runs Update each frame while recording.
+                while (isRecording)
+                {
+                    Update();
+                    yield return AudioRecordResultState.Success;
+                }
             }
         }
 
@@ -98,7 +104,13 @@ namespace AssemblyCSharp.Assets.Tool
             else
             {
                 isRecording = false;
-                if (recordTimer < 0.5f) yield return AudioRecordResultState.TooShort;
+                // A recording under half a second is dropped: nothing is saved or called back.
+                if (recordTimer < 0.5f)
+                {
+                    Microphone.End(null);
+                    yield return AudioRecordResultState.TooShort;
+                    yield break;
+                }
                 // Read before Microphone.End so it still holds the number of recorded samples.
                 var position = Microphone.GetPosition(null);
 
