@@ -226,6 +226,8 @@ public class ChargebackController : BaseUI<UIType>
             {
                 chargebackModel.rows.Clear();
             }
+            // The shown rows go with the old list.
+            Clear();
             OnLoad();
         }
     }

@@ -51,11 +51,13 @@ public class ChargebackView : MonoBehaviour
         {
             // When the organisation image is not cached, it is downloaded and then loaded from the
             // local directory in the callback.
+            string firmImg = DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg;
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg, ResourcePool.GetBDFirmImg(), 120, 120, null, (file, error) =>
             {
-                if (a.transform.Find("icon").GetComponent<Image>() != null)
+                // The pooled row may show another order by now, or the list may have been reloaded.
+                if (a.name == _id.ToString() && _id < chargebackModel.rows.Count && DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg == firmImg)
                 {
-                    a.transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg, 120, 120);
+                    a.transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + firmImg, 120, 120);
                 }
             });
         }
@@ -67,11 +69,12 @@ public class ChargebackView : MonoBehaviour
         }
         else
         {
+            string headImg = chargebackModel.rows[_id].studentBasic.userHeadImg;
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + chargebackModel.rows[_id].studentBasic.userHeadImg, ResourcePool.GetBDUserImg(), 120, 120, null, (file, error) =>
             {
-                if (a.transform.Find("user").GetComponent<Image>() != null)
+                if (a.name == _id.ToString() && _id < chargebackModel.rows.Count && chargebackModel.rows[_id].studentBasic.userHeadImg == headImg)
                 {
-                    a.transform.Find("user").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + chargebackModel.rows[_id].studentBasic.userHeadImg, 120, 120);
+                    a.transform.Find("user").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120, 120);
                 }
             });
         }

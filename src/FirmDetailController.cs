@@ -24,8 +24,7 @@ public class FirmDetailController : BaseUI<UIType> {
             Singleton<UIManager>.Instance.CloseUI(GetUIType(), 0);
         }
         else if (_btn.name == "LimitComment") {
-            // The flip happens before the request and is not undone on failure, so the switch
-            // keeps its new position even if the server rejects it.
+            // The flip happens before the request and is undone when the server rejects it.
             if (firmDetailModel.commentState == 0) {
                 firmDetailModel.commentState = 1;
             }
@@ -49,6 +48,7 @@ public class FirmDetailController : BaseUI<UIType> {
                     Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, "修改成功");
                 }
                 else {
+                    firmDetailModel.commentState = firmDetailModel.commentState == 0 ? 1 : 0;
                     Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
                 }
             });
@@ -76,6 +76,7 @@ public class FirmDetailController : BaseUI<UIType> {
                     Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, "修改成功");
                 }
                 else {
+                    firmDetailModel.reportState = firmDetailModel.reportState == 0 ? 1 : 0;
                     Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
                 }
             });

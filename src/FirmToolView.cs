@@ -44,13 +44,15 @@ public class FirmToolView : MonoBehaviour {
                 });
             }
 
-            // Pooled rows may already carry a Button from an earlier fill, so a listener is added
-            // only when the Button is new; a reused row keeps its first handler.
+            // Pooled rows may already carry a Button from an earlier fill, so its earlier listener
+            // is replaced with this row's.
             if (!objs[i].GetComponent<Button>()) {
-                objs[i].AddComponent<Button>().onClick.AddListener(delegate () {
-                    Singleton<UIManager>.Instance.OpenUI(UIType.Firm_FirmDetail, _rows[_index].organizationId);
-                });
+                objs[i].AddComponent<Button>();
             }
+            objs[i].GetComponent<Button>().onClick.RemoveAllListeners();
+            objs[i].GetComponent<Button>().onClick.AddListener(delegate () {
+                Singleton<UIManager>.Instance.OpenUI(UIType.Firm_FirmDetail, _rows[_index].organizationId);
+            });
         }
     }
 

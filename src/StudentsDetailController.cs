@@ -73,6 +73,10 @@ public class StudentsDetailController : BaseUI<UIType>
                     // Asks the student list screen to reload so it shows the new remark name.
                     Send(UIType.StudentData_Tool, "UpData", true);
                 }
+                else
+                {
+                    Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
+                }
             });
         }
 
@@ -101,7 +105,7 @@ public class StudentsDetailController : BaseUI<UIType>
             if (json.code == 200)
             {
                 studentsDetailModel.studentData = json.data;
-                if (studentsDetailModel.studentData.unlockCourseList != null)
+                if (studentsDetailModel.studentData.unlockCourseList != null && studentsDetailModel.studentData.unlockCourseList.Count > 0)
                 {
                     // For each course level, the inner loop breaks on a match; the level is added
                     // only when the last unlocked entry is reached without a match and the level
@@ -131,8 +135,8 @@ public class StudentsDetailController : BaseUI<UIType>
                 }
                 else
                 {
-                    // No unlock list means nothing is unlocked yet, so every open level is offered
-                    // and the unlock button is always shown.
+                    // No or an empty unlock list means nothing is unlocked yet, so every open level
+                    // is offered and the unlock button is always shown.
                     for (int i = 0; i < DDOLSingleton<UserData>.Instance.courseData.Count; i++)
                     {
                         if (DDOLSingleton<UserData>.Instance.courseData[i].levelOpen == 1)

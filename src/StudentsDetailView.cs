@@ -164,7 +164,7 @@ public class StudentsDetailView : MonoBehaviour
         }
 
         //结课
-        studentDetailModel.classEnd.transform.localPosition = new Vector2(-238, - Listcount * 200 -UnJoinCount*80 - 300);
+        studentDetailModel.classEnd.transform.localPosition = new Vector2(-238, - Listcount * 220 -UnJoinCount*80 - 300);
 
         int EndClassCount = 0;
         if (_data.classEndList != null)

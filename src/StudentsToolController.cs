@@ -137,11 +137,11 @@ public class StudentsToolController : BaseUI<UIType>
         Identity _identity = DDOLSingleton<UserData>.Instance.thisIdentity;
         if (_identity == Identity.layoutteacher)
         {
-            _netWorkStr = "organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&unlockLevel=" + unlockLevel + "&pageNum=" + studentsToolModel.page + "&pageSize=" + studentsToolModel.size + "&param=" + studentsToolModel.searchString;
+            _netWorkStr = "organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&unlockLevel=" + unlockLevel + "&pageNum=" + studentsToolModel.page + "&pageSize=" + studentsToolModel.size + "&param=" + System.Uri.EscapeDataString(studentsToolModel.searchString ?? "");
         }
         else if (_identity == Identity.adminteacher)
         {
-            _netWorkStr = "organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&pageNum=" + studentsToolModel.page + "&pageSize=" + studentsToolModel.size + "&param=" + studentsToolModel.searchString;
+            _netWorkStr = "organizationId=" + DDOLSingleton<UserData>.Instance.thisFirmId + "&pageNum=" + studentsToolModel.page + "&pageSize=" + studentsToolModel.size + "&param=" + System.Uri.EscapeDataString(studentsToolModel.searchString ?? "");
 
         }
        
@@ -189,6 +189,9 @@ public class StudentsToolController : BaseUI<UIType>
             }
             else
             {
+                // The page was not loaded, so paging goes back to where it was.
+                studentsToolModel.page -= 1;
+                isload = false;
                 Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
             }
         });
@@ -242,6 +245,8 @@ public class StudentsToolController : BaseUI<UIType>
                 {
                     studentsToolModel.rows.Clear();
                 }
+                // The shown rows go with the old list.
+                Clear();
                 OnLoad();
             }
         }

@@ -29,7 +29,7 @@ public class StudentsToolView : MonoBehaviour {
             // No local copy yet: download into the firm image folder, then load the same local
             // path once the download callback fires.
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + (DDOLSingleton<UserData>.Instance.GetFirm(DDOLSingleton<UserData>.Instance.thisFirmId).organizationImg), ResourcePool.GetBDFirmImg(), 120, 120, null, (_file, error) => {
-                if(transform.Find("icon").GetComponent<Image>() != null) {
+                if(this != null && transform.Find("icon").GetComponent<Image>() != null) {
                     transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + (DDOLSingleton<UserData>.Instance.GetFirm(DDOLSingleton<UserData>.Instance.thisFirmId).organizationImg), 120, 120);
                 }
             });
@@ -87,9 +87,11 @@ public class StudentsToolView : MonoBehaviour {
         if(SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + studentsToolModel.rows[_id].userHeadImg)) {
             go.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + studentsToolModel.rows[_id].userHeadImg, 120, 120);
         } else {
+            string headImg = studentsToolModel.rows[_id].userHeadImg;
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + studentsToolModel.rows[_id].userHeadImg, ResourcePool.GetBDUserImg(), 120, 120, null, (_file, error) => {
-                if(go.transform.Find("User").GetComponent<Image>() != null) {
-                    go.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + studentsToolModel.rows[_id].userHeadImg, 120, 120);
+                // The pooled row may show another student by now, or the list may have been reloaded.
+                if(go.name == _id.ToString() && _id < studentsToolModel.rows.Count && studentsToolModel.rows[_id].userHeadImg == headImg) {
+                    go.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120, 120);
                 }
             });
         }

@@ -76,12 +76,14 @@ public class TeacherDetailView : MonoBehaviour
             }
             else
             {
+                // The group and its icon are kept for the callback, since a later rebuild replaces
+                // objs and destroys this group.
+                GameObject group = objs[_i];
+                string organizationImg = _list[_i].organizationImg;
                 Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + _list[_i].organizationImg, ResourcePool.GetBDFirmImg(), 120, 120, null, (_file, error) =>
                 {
-                    // Runs after the download, so objs may already belong to a later rebuild. Find
-                    // returns null if "icon" is gone, and the GetComponent call on it would throw.
-                    if (objs[_i].transform.Find("icon").GetComponent<Image>() != null)
-                        objs[_i].transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + _list[_i].organizationImg, 120, 120);
+                    if (group != null)
+                        group.transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + organizationImg, 120, 120);
                 });
             }
             //机构名字

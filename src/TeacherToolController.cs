@@ -131,7 +131,7 @@ public class TeacherToolController : BaseUI<UIType>
             _netWorkStr = "roleId=" + (int)DDOLSingleton<UserData>.Instance.thisIdentity +
                           "&pageNum=" + teacherToolModel.page +
                           "&pageSize=" + teacherToolModel.size +
-                          "&param=" + teacherToolModel.searchString;
+                          "&param=" + System.Uri.EscapeDataString(teacherToolModel.searchString ?? "");
         }
         else
         {
@@ -140,7 +140,7 @@ public class TeacherToolController : BaseUI<UIType>
                           + "&roleId=" + (int)DDOLSingleton<UserData>.Instance.thisIdentity +
                           "&pageNum=" + teacherToolModel.page +
                           "&pageSize=" + teacherToolModel.size +
-                          "&param=" + teacherToolModel.searchString;
+                          "&param=" + System.Uri.EscapeDataString(teacherToolModel.searchString ?? "");
         }
         Singleton<WWWJson>.Instance.WWWGetJson<TeacherData>(GetUIType(), _netWork, _netWorkStr, (json) =>
         {
@@ -189,6 +189,9 @@ public class TeacherToolController : BaseUI<UIType>
             }
             else
             {
+                // The page was not loaded, so paging goes back to where it was.
+                teacherToolModel.page--;
+                isload = false;
                 Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
             }
         });
@@ -239,6 +242,8 @@ public class TeacherToolController : BaseUI<UIType>
                 isload = false;
                 if (teacherToolModel.rows != null)
                     teacherToolModel.rows.Clear();
+                // The shown rows go with the old list.
+                Clear();
                 OnLoad();
             }
 

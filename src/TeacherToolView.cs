@@ -28,7 +28,7 @@ public class TeacherToolView : MonoBehaviour
         {
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + DDOLSingleton<UserData>.Instance.GetFirm(DDOLSingleton<UserData>.Instance.thisFirmId).organizationImg, ResourcePool.GetBDFirmImg(), 120, 120, null, (_file, error) =>
             {
-                if (transform.Find("icon").GetComponent<Image>() != null)
+                if (this != null && transform.Find("icon").GetComponent<Image>() != null)
                 {
                     transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + DDOLSingleton<UserData>.Instance.GetFirm(DDOLSingleton<UserData>.Instance.thisFirmId).organizationImg, 120, 120);
                 }
@@ -80,11 +80,14 @@ public class TeacherToolView : MonoBehaviour
                 _go.transform.Find("User/firm").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + DDOLSingleton<UserData>.Instance.GetFirm(teacherToolModel.rows[int.Parse(_go.name)].organizationId).organizationImg, 120, 120);
             else
             {
+                string firmImg = DDOLSingleton<UserData>.Instance.GetFirm(teacherToolModel.rows[int.Parse(_go.name)].organizationId).organizationImg;
                 Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + DDOLSingleton<UserData>.Instance.GetFirm(teacherToolModel.rows[int.Parse(_go.name)].organizationId).organizationImg, ResourcePool.GetBDFirmImg(), 120, 120, null, (_file, error) =>
                 {
-                    if (_go.transform.Find("User/firm").GetComponent<Image>() != null)
+                    // The pooled item may show another teacher by now, or the list may have been
+                    // reloaded.
+                    if (_go.name == _id.ToString() && _id < teacherToolModel.rows.Count && DDOLSingleton<UserData>.Instance.GetFirm(teacherToolModel.rows[_id].organizationId).organizationImg == firmImg)
                     {
-                        _go.transform.Find("User/firm").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + DDOLSingleton<UserData>.Instance.GetFirm(teacherToolModel.rows[int.Parse(_go.name)].organizationId).organizationImg, 120, 120);
+                        _go.transform.Find("User/firm").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + firmImg, 120, 120);
                     }
                 });
             }
@@ -98,11 +101,14 @@ public class TeacherToolView : MonoBehaviour
             _go.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + teacherToolModel.rows[_id].avatar, 120, 120);
         else
         {
+            string avatar = teacherToolModel.rows[_id].avatar;
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + teacherToolModel.rows[_id].avatar, ResourcePool.GetBDUserImg(), 120, 120, null, (_file, error) =>
             {
-                if (_go.transform.Find("User").GetComponent<Image>() != null)
+                // The pooled item may show another teacher by now, or the list may have been
+                // reloaded.
+                if (_go.name == _id.ToString() && _id < teacherToolModel.rows.Count && teacherToolModel.rows[_id].avatar == avatar)
                 {
-                    _go.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + teacherToolModel.rows[_id].avatar, 120, 120);
+                    _go.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + avatar, 120, 120);
                 }
             });
         }

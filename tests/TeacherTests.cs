@@ -223,6 +223,22 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void A_search_while_the_row_avatars_download_keeps_each_avatar_to_its_own_row()
+        {
+            App.Run(() =>
+            {
+                UI.Login("admin", "123456");
+                EngineHost.Click("Main/Admin/TeacherToolBtn");
+                Assert.True(EngineHost.WaitUntil(() => UI.Has("TeacherTool/Scroll/Content/5"), 10));
+                EngineHost.Type("TeacherTool/SearchInput", "roleuser");
+                EngineHost.Click("TeacherTool/searchBtn");
+                EngineHost.Settle();
+                Assert.Equal(1, Rows());
+                UI.WaitFor("User <t7.png");
+            });
+        }
+
         static int Rows() { return EngineHost.Find("TeacherTool").GetComponent<TeacherToolModel>().rows.Count; }
 
         static string Hint() { return UI.Text("HintInfoPopUp/Panel/Text"); }

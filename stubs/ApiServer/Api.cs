@@ -381,7 +381,7 @@ static class Api
         j["classEndList"] = cs.Where(c => c.status == 2).Select(ClsBrief).ToList();
         var ul = D.unlocks.Where(u => u.org == org && u.student == s.id && u.status is 1 or 2).OrderBy(u => u.level)
             .Select(u => new { id = u.id, orderNumber = u.orderNumber, organizationId = u.org, userId = u.student, unlockLevel = u.level, createTime = u.createTime, updateTime = u.updateTime, status = u.status }).ToList();
-        j["unlockCourseList"] = ul.Count > 0 ? ul : null;
+        j["unlockCourseList"] = ul;
         return Data(j);
     }
 
