@@ -127,6 +127,9 @@ public class ClassUserWorkToolController : BaseUI<UIType>
             }
             else
             {
+                // The page was not loaded, so paging goes back to where it was.
+                classUserWorkToolModel.page--;
+                isload = false;
                 Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, new object[] { json.msg });
             }
         });
@@ -172,6 +175,8 @@ public class ClassUserWorkToolController : BaseUI<UIType>
                 {
                     classUserWorkToolModel.rows.Clear();
                 }
+                // The shown rows go with the old list.
+                Clear();
                 OnLoad();
             }
         }

@@ -60,9 +60,9 @@ public class ClassWorkToolView : MonoBehaviour
                 yd++;
             }
         }
-        // The bar is 251 wide at 100%; 6 of 12 submitted gives 125.5. An empty detail list divides
-        // 0 by 0.
-        game.transform.Find("jd/jd").GetComponent<RectTransform>().sizeDelta = new Vector2(((float)jdTotal / classWorkToolModel.rows[_id].studentTaskDetailList.Count) * 251f, game.transform.Find("jd/jd").GetComponent<RectTransform>().sizeDelta.y);
+        // The bar is 251 wide at 100%; 6 of 12 submitted gives 125.5. An empty detail list gives
+        // an empty bar.
+        game.transform.Find("jd/jd").GetComponent<RectTransform>().sizeDelta = new Vector2(classWorkToolModel.rows[_id].studentTaskDetailList.Count == 0 ? 0 : ((float)jdTotal / classWorkToolModel.rows[_id].studentTaskDetailList.Count) * 251f, game.transform.Find("jd/jd").GetComponent<RectTransform>().sizeDelta.y);
         game.transform.Find("messageJd").GetComponent<Text>().text = "<color='#71ADFA'>" + yd + "</color>/<color='#EB6E41'>" + dd + "</color>/" + classWorkToolModel.rows[_id].studentTaskDetailList.Count;
         // With nothing reviewed and nothing waiting, the review button is hidden.
         if (yd == 0 && dd == 0)

@@ -218,7 +218,8 @@ public class CommentDetailController : AssemblyCSharp.Assets.MVC.BaseUI<UIType> 
                         if (_TeacherAudios != null && !string.IsNullOrEmpty(_TeacherAudios[i]) && _TeacherAudios[i] != "null") {
                             print(_TeacherAudios[i]);
                             _files.Add(new FileInfoData(ResourcePool.GetWebTeachersCommentMp3() + _TeacherAudios[i], ResourcePool.GetBDTeacherRecord()));
-                            _audios[i].recordWav = _TeacherAudios[i];
+                            // The downloaded file's path, as a new recording holds its own path.
+                            _audios[i].recordWav = ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDTeacherRecord()) + _TeacherAudios[i];
                             PreloadUserAudios.Add(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDTeacherRecord()) + _TeacherAudios[i]);
 
                         }
@@ -240,7 +241,15 @@ public class CommentDetailController : AssemblyCSharp.Assets.MVC.BaseUI<UIType> 
                                 commentDetailModel.audioList = _audios;
                             });
                         }
+                        else {
+                            Singleton<UIManager>.Instance.CloseUI(UIType.Loading);
+                            Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, error);
+                        }
                     });
+                }
+                else {
+                    Singleton<UIManager>.Instance.CloseUI(UIType.Loading);
+                    Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
                 }
             });
     }
@@ -354,8 +363,14 @@ public class CommentDetailController : AssemblyCSharp.Assets.MVC.BaseUI<UIType> 
                 for (int i = 0; i < commentDetailModel.audioList.Count; i++) {
                     if (!string.IsNullOrEmpty(commentDetailModel.audioList[i].recordWav)) {
                         // One file is sent per entry, empty where nothing was recorded, so the
-                        // server can match audio to sentences by order.
-                        _mWWWForm.AddBinaryData("commentAudio", SystemIO.ReadFileOfByte(commentDetailModel.audioList[i].recordWav), "TeacherComment_" + listId + "_" + i + ".wav");
+                        // server can match audio to sentences by order. A downloaded recording is
+                        // stored encrypted, so it is decrypted; a new one reads as it is.
+                        if (commentDetailModel.audioList[i].recordWav.StartsWith(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDTeacherRecord()))) {
+                            _mWWWForm.AddBinaryData("commentAudio", SystemIO.Decrypt(SystemIO.ReadFileOfByte(commentDetailModel.audioList[i].recordWav), Global.fileKey), "TeacherComment_" + listId + "_" + i + ".wav");
+                        }
+                        else {
+                            _mWWWForm.AddBinaryData("commentAudio", SystemIO.ReadFileOfByte(commentDetailModel.audioList[i].recordWav), "TeacherComment_" + listId + "_" + i + ".wav");
+                        }
 
                     }
                     else {

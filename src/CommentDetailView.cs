@@ -96,6 +96,9 @@ public class CommentDetailView : MonoBehaviour
             // controls.
             if (!string.IsNullOrEmpty(_list[i].audio))
             {
+                // A pooled row may come back from an entry without audio, so the controls are shown again.
+                objs[i].transform.Find("content/user/sound").GetComponent<Image>().enabled = true;
+                objs[i].transform.Find("content/user/sound/soundPlayBtn").gameObject.SetActive(true);
                 objs[i].transform.Find("content/user/sound").GetComponent<AudioTool>().audio.clip = Singleton<BaseMusic>.Instance.GetAudioClip(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserWorksAudio()) + _list[i].audio);
                 objs[i].transform.Find("content/user/sound").GetComponent<AudioTool>().Init(commentDetailModel.audios);
             }
@@ -107,7 +110,7 @@ public class CommentDetailView : MonoBehaviour
             }
             if (!string.IsNullOrEmpty(_list[i].recordWav))
             {
-                objs[i].transform.Find("content/teacher/sound").GetComponent<AudioTool>().audio.clip = Singleton<BaseMusic>.Instance.GetAudioClip(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDTeacherRecord()) + _list[i].recordWav);
+                objs[i].transform.Find("content/teacher/sound").GetComponent<AudioTool>().audio.clip = Singleton<BaseMusic>.Instance.GetAudioClip(_list[i].recordWav);
                 objs[i].transform.Find("content/teacher/sound").GetComponent<AudioTool>().Init(commentDetailModel.audios);
             }
             // Loop variable copied so each callback and click listener captures its own row index;
@@ -132,74 +135,81 @@ public class CommentDetailView : MonoBehaviour
             }
             objs[i].transform.Find("content/user/text/Text/AddTextBtn").gameObject.SetActive(commentDetailModel.isEditor);
             // Buttons are added only when missing, because pooled rows can come back with the
-            // Button and its listener from an earlier fill; adding again would stack a second
-            // listener on the same click.
+            // Button from an earlier fill; its listener from that fill is replaced with this one.
             if (!objs[i].transform.Find("content/user/text/Text/AddTextBtn").GetComponent<Button>())
             {
-                objs[i].transform.Find("content/user/text/Text/AddTextBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
-                {
-                    transform.Find("EditTool").gameObject.SetActive(true);
-                    transform.Find("EditTool/EditTool/Text").gameObject.SetActive(true);
-                    transform.Find("EditTool/EditTool/SoundBtn").gameObject.SetActive(false);
-                    // Clicking a button records which entry and which row widgets the edit tool
-                    // will write back to; the text and audio target that is not in use is cleared
-                    // to null.
-                    commentDetailModel.editAudioData = _list[num];
-                    commentDetailModel.editTextTool = objs[num].transform.Find("content/teacher/CommentText").GetComponent<Text>();
-                    commentDetailModel.editTime = objs[num].transform.Find("content/teacher/message/time").GetComponent<Text>();
-                    commentDetailModel.editAudioTool = null;
-                    transform.Find("EditTool/EditTool/Text").GetComponent<InputField>().text = commentDetailModel.editTextTool.text;
-                    // Text editing gets a tall panel of screen height minus 500; audio editing
-                    // uses a fixed 300.
-                    transform.Find("EditTool/EditTool").GetComponent<RectTransform>().sizeDelta = new Vector2(750, Global.screenHeight - 500);
-                });
+                objs[i].transform.Find("content/user/text/Text/AddTextBtn").gameObject.AddComponent<Button>();
             }
+            objs[i].transform.Find("content/user/text/Text/AddTextBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+            objs[i].transform.Find("content/user/text/Text/AddTextBtn").GetComponent<Button>().onClick.AddListener(() =>
+            {
+                transform.Find("EditTool").gameObject.SetActive(true);
+                transform.Find("EditTool/EditTool/Text").gameObject.SetActive(true);
+                transform.Find("EditTool/EditTool/SoundBtn").gameObject.SetActive(false);
+                // Clicking a button records which entry and which row widgets the edit tool
+                // will write back to; the text and audio target that is not in use is cleared
+                // to null.
+                commentDetailModel.editAudioData = _list[num];
+                commentDetailModel.editTextTool = objs[num].transform.Find("content/teacher/CommentText").GetComponent<Text>();
+                commentDetailModel.editTime = objs[num].transform.Find("content/teacher/message/time").GetComponent<Text>();
+                commentDetailModel.editAudioTool = null;
+                transform.Find("EditTool/EditTool/Text").GetComponent<InputField>().text = commentDetailModel.editTextTool.text;
+                // Text editing gets a tall panel of screen height minus 500; audio editing
+                // uses a fixed 300.
+                transform.Find("EditTool/EditTool").GetComponent<RectTransform>().sizeDelta = new Vector2(750, Global.screenHeight - 500);
+            });
             objs[i].transform.Find("content/user/sound/AddSoundBtn").gameObject.SetActive(commentDetailModel.isEditor);
             if (!objs[i].transform.Find("content/user/sound/AddSoundBtn").GetComponent<Button>())
             {
-                objs[i].transform.Find("content/user/sound/AddSoundBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
-                {
-                    transform.Find("EditTool").gameObject.SetActive(true);
-                    transform.Find("EditTool/EditTool/Text").gameObject.SetActive(false);
-                    transform.Find("EditTool/EditTool/SoundBtn").gameObject.SetActive(true);
-                    commentDetailModel.editAudioData = _list[num];
-                    commentDetailModel.editTextTool = null;
-                    commentDetailModel.editTime = objs[num].transform.Find("content/teacher/message/time").GetComponent<Text>();
-                    commentDetailModel.editAudioTool = objs[num].transform.Find("content/teacher/sound").GetComponent<AudioTool>();
-                    transform.Find("EditTool/EditTool").GetComponent<RectTransform>().sizeDelta =new Vector2(750, 300);
-                });
+                objs[i].transform.Find("content/user/sound/AddSoundBtn").gameObject.AddComponent<Button>();
             }
+            objs[i].transform.Find("content/user/sound/AddSoundBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+            objs[i].transform.Find("content/user/sound/AddSoundBtn").GetComponent<Button>().onClick.AddListener(() =>
+            {
+                transform.Find("EditTool").gameObject.SetActive(true);
+                transform.Find("EditTool/EditTool/Text").gameObject.SetActive(false);
+                transform.Find("EditTool/EditTool/SoundBtn").gameObject.SetActive(true);
+                commentDetailModel.editAudioData = _list[num];
+                commentDetailModel.editTextTool = null;
+                commentDetailModel.editTime = objs[num].transform.Find("content/teacher/message/time").GetComponent<Text>();
+                commentDetailModel.editAudioTool = objs[num].transform.Find("content/teacher/sound").GetComponent<AudioTool>();
+                transform.Find("EditTool/EditTool").GetComponent<RectTransform>().sizeDelta =new Vector2(750, 300);
+            });
             objs[i].transform.Find("content/teacher/sound/xgBtn").gameObject.SetActive(commentDetailModel.isEditor);
             if (!objs[i].transform.Find("content/teacher/sound/xgBtn").GetComponent<Button>())
             {
-                objs[i].transform.Find("content/teacher/sound/xgBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
-                {
-                    transform.Find("EditTool").gameObject.SetActive(true);
-                    transform.Find("EditTool/EditTool/Text").gameObject.SetActive(false);
-                    transform.Find("EditTool/EditTool/SoundBtn").gameObject.SetActive(true);
-                    commentDetailModel.editAudioData = _list[num];
-                    commentDetailModel.editTextTool = null;
-                    commentDetailModel.editTime = objs[num].transform.Find("content/teacher/message/time").GetComponent<Text>();
-                    commentDetailModel.editAudioTool = objs[num].transform.Find("content/teacher/sound").GetComponent<AudioTool>();
-                    transform.Find("EditTool/EditTool").GetComponent<RectTransform>().sizeDelta = new Vector2(750, 300);
-                });
+                objs[i].transform.Find("content/teacher/sound/xgBtn").gameObject.AddComponent<Button>();
             }
+            objs[i].transform.Find("content/teacher/sound/xgBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+            objs[i].transform.Find("content/teacher/sound/xgBtn").GetComponent<Button>().onClick.AddListener(() =>
+            {
+                transform.Find("EditTool").gameObject.SetActive(true);
+                transform.Find("EditTool/EditTool/Text").gameObject.SetActive(false);
+                transform.Find("EditTool/EditTool/SoundBtn").gameObject.SetActive(true);
+                commentDetailModel.editAudioData = _list[num];
+                commentDetailModel.editTextTool = null;
+                commentDetailModel.editTime = objs[num].transform.Find("content/teacher/message/time").GetComponent<Text>();
+                commentDetailModel.editAudioTool = objs[num].transform.Find("content/teacher/sound").GetComponent<AudioTool>();
+                transform.Find("EditTool/EditTool").GetComponent<RectTransform>().sizeDelta = new Vector2(750, 300);
+            });
             objs[i].transform.Find("content/teacher/CommentText/xgBtn").gameObject.SetActive(commentDetailModel.isEditor);
             if (!objs[i].transform.Find("content/teacher/CommentText/xgBtn").GetComponent<Button>())
             {
-                objs[i].transform.Find("content/teacher/CommentText/xgBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
-                {
-                    transform.Find("EditTool").gameObject.SetActive(true);
-                    transform.Find("EditTool/EditTool/Text").gameObject.SetActive(true);
-                    transform.Find("EditTool/EditTool/SoundBtn").gameObject.SetActive(false);
-                    commentDetailModel.editAudioData = _list[num];
-                    commentDetailModel.editTextTool = objs[num].transform.Find("content/teacher/CommentText").GetComponent<Text>();
-                    commentDetailModel.editTime = objs[num].transform.Find("content/teacher/message/time").GetComponent<Text>();
-                    commentDetailModel.editAudioTool = null;
-                    transform.Find("EditTool/EditTool/Text").GetComponent<InputField>().text = commentDetailModel.editTextTool.text;
-                    transform.Find("EditTool/EditTool").GetComponent<RectTransform>().sizeDelta = new Vector2(750, Global.screenHeight - 500);
-                });
+                objs[i].transform.Find("content/teacher/CommentText/xgBtn").gameObject.AddComponent<Button>();
             }
+            objs[i].transform.Find("content/teacher/CommentText/xgBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+            objs[i].transform.Find("content/teacher/CommentText/xgBtn").GetComponent<Button>().onClick.AddListener(() =>
+            {
+                transform.Find("EditTool").gameObject.SetActive(true);
+                transform.Find("EditTool/EditTool/Text").gameObject.SetActive(true);
+                transform.Find("EditTool/EditTool/SoundBtn").gameObject.SetActive(false);
+                commentDetailModel.editAudioData = _list[num];
+                commentDetailModel.editTextTool = objs[num].transform.Find("content/teacher/CommentText").GetComponent<Text>();
+                commentDetailModel.editTime = objs[num].transform.Find("content/teacher/message/time").GetComponent<Text>();
+                commentDetailModel.editAudioTool = null;
+                transform.Find("EditTool/EditTool/Text").GetComponent<InputField>().text = commentDetailModel.editTextTool.text;
+                transform.Find("EditTool/EditTool").GetComponent<RectTransform>().sizeDelta = new Vector2(750, Global.screenHeight - 500);
+            });
             // Without teacher info, the current user's own avatar is shown on the teacher side.
             if (commentDetailModel.data.teacherBasic != null)
             {
@@ -232,26 +242,27 @@ public class CommentDetailView : MonoBehaviour
                     }
                 });
             }
-            // This listener also survives pooling, and it captures num and the isOpens list of the
-            // fill that first added it, so a reused row keeps toggling that older list rather than
-            // the current one.
+            // This Button also survives pooling, so its listener from an earlier fill, with that
+            // fill's num, is replaced with this one.
             if(!objs[i].transform.Find("title").GetComponent<Button>())
             {
-                objs[i].transform.Find("title").gameObject.AddComponent<Button>().onClick.AddListener(()=> 
-                {
-                    // The flag at isOpens[num] is the only effect of a title click; Update reads
-                    // it every frame to show or hide the content and resize the row, so no layout
-                    // work belongs here.
-                    if(commentDetailModel.isOpens[num])
-                    {
-                        commentDetailModel.isOpens[num] = false;
-                    }
-                    else
-                    {
-                        commentDetailModel.isOpens[num] = true;
-                    }
-                });
+                objs[i].transform.Find("title").gameObject.AddComponent<Button>();
             }
+            objs[i].transform.Find("title").GetComponent<Button>().onClick.RemoveAllListeners();
+            objs[i].transform.Find("title").GetComponent<Button>().onClick.AddListener(()=> 
+            {
+                // The flag at isOpens[num] is the only effect of a title click; Update reads
+                // it every frame to show or hide the content and resize the row, so no layout
+                // work belongs here.
+                if(commentDetailModel.isOpens[num])
+                {
+                    commentDetailModel.isOpens[num] = false;
+                }
+                else
+                {
+                    commentDetailModel.isOpens[num] = true;
+                }
+            });
         }
     }
 

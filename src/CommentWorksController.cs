@@ -100,8 +100,7 @@ public class CommentWorksController : BaseUI<UIType>
             return;
         isload = true;
 
-        // The page is advanced before the response arrives, so a failed request still counts as
-        // having consumed that page.
+        // The page is advanced before the response arrives; a refused request puts it back.
         commentWorksModel.page++;
         Singleton<UIManager>.Instance.OpenUI(UIType.Loading);
         Singleton<WWWJson>.Instance.WWWGetJson<OrderData>(GetUIType(), NetWork.Orders,
@@ -139,6 +138,8 @@ public class CommentWorksController : BaseUI<UIType>
              }
              else
              {
+                 commentWorksModel.page--;
+                 isload = false;
                  Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
              }
          });
@@ -182,6 +183,8 @@ public class CommentWorksController : BaseUI<UIType>
                 {
                     commentWorksModel.rows.Clear();
                 }
+                // The shown rows go with the old list.
+                ClearWork();
                 OnLoad();
             }
         }

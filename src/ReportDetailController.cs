@@ -130,7 +130,7 @@ public class ReportDetailController : BaseUI<UIType>
                     },//下载进度
                     (string str, string error) =>
                     {
-                        // On a download error the loading overlay is never closed.
+                        // On a download error the loading overlay closes and the error is shown.
                         if (error == "")
                         {
                         //完成
@@ -142,7 +142,17 @@ public class ReportDetailController : BaseUI<UIType>
                                 reportDetailModel.audioList = _audios;
                             });
                         }
+                        else
+                        {
+                            Singleton<UIManager>.Instance.CloseUI(UIType.Loading, 0);
+                            Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, error);
+                        }
                     });
+                }
+                else
+                {
+                    Singleton<UIManager>.Instance.CloseUI(UIType.Loading, 0);
+                    Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
                 }
             });
     }

@@ -88,17 +88,20 @@ public class ReportDetailView : MonoBehaviour {
                 });
             }
 
-            // Pooled objects keep their Button from an earlier use, so a listener is only added
-            // once; with a second Button each tap would toggle twice and cancel out.
+            // Pooled objects keep their Button from an earlier use, so only one Button is added;
+            // with a second Button each tap would toggle twice and cancel out. The earlier use's
+            // listener, with its index, is replaced with this card's.
             if (!objs[i].transform.Find("title").GetComponent<Button>())
             {
-                objs[i].transform.Find("title").gameObject.AddComponent<Button>().onClick.AddListener(() => {
-                    if (reportDetailModel.isOpens[num])
-                        reportDetailModel.isOpens[num] = false;
-                    else
-                        reportDetailModel.isOpens[num] = true;
-                });
+                objs[i].transform.Find("title").gameObject.AddComponent<Button>();
             }
+            objs[i].transform.Find("title").GetComponent<Button>().onClick.RemoveAllListeners();
+            objs[i].transform.Find("title").GetComponent<Button>().onClick.AddListener(() => {
+                if (reportDetailModel.isOpens[num])
+                    reportDetailModel.isOpens[num] = false;
+                else
+                    reportDetailModel.isOpens[num] = true;
+            });
         }
     }
     /// <summary>
@@ -179,9 +182,10 @@ public class ReportDetailView : MonoBehaviour {
                 transform.Find("Message/OnOrOffBtn").transform.Find("Text").GetComponent<Text>().text = "收起全部";
             else
                 transform.Find("Message/OnOrOffBtn").transform.Find("Text").GetComponent<Text>().text = "展开全部";
-            // Content height for the scroll view: bottom of the last card plus 100 px margin;
-            // assumes at least one card exists.
-            reportDetailModel.list.GetComponent<RectTransform>().sizeDelta = new Vector2(750, Mathf.Abs(objs[objs.Count-1].transform.localPosition.y - objs[objs.Count-1].transform.Find("bg").GetComponent<RectTransform>().sizeDelta.y) + 100);
+            // Content height for the scroll view: bottom of the last card plus 100 px margin,
+            // when there is a card.
+            if (objs.Count > 0)
+                reportDetailModel.list.GetComponent<RectTransform>().sizeDelta = new Vector2(750, Mathf.Abs(objs[objs.Count-1].transform.localPosition.y - objs[objs.Count-1].transform.Find("bg").GetComponent<RectTransform>().sizeDelta.y) + 100);
         }
     }
     /// <summary>

@@ -104,7 +104,12 @@ public class ReportWorksController : BaseUI<UIType>
                 reportWorksModel.rows = reportWorksModel.rows;
             }
             else
+            {
+                // The page was not loaded, so paging goes back to where it was.
+                reportWorksModel.page--;
+                isload = false;
                 Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
+            }
         }
         );
     }

@@ -17,6 +17,11 @@ public class ReportWorksView : MonoBehaviour {
     //更新列表
     private void RowsChange(List<OrderData.RowData> _rows)
     {
+        // The shown items belong to the rows before the change, so they go back to the pool and
+        // Update builds them again from the new rows.
+        foreach (GameObject obj in reportWorksModel.addGameList.Values)
+            obj.SetActive(false);
+        reportWorksModel.addGameList.Clear();
         // Each row is 150 px plus 60 px padding; an empty list still gets 60.
         reportWorksModel.workListGame.GetComponent<RectTransform>().sizeDelta = new Vector2(750,_rows.Count<=0?60:(_rows.Count * 150+60));
     }

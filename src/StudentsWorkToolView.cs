@@ -28,7 +28,7 @@ public class StudentsWorkToolView : MonoBehaviour {
             transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + (DDOLSingleton<UserData>.Instance.GetFirm(DDOLSingleton<UserData>.Instance.thisFirmId).organizationImg), 120, 120);
         } else {
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + (DDOLSingleton<UserData>.Instance.GetFirm(DDOLSingleton<UserData>.Instance.thisFirmId).organizationImg), ResourcePool.GetBDFirmImg(), 120, 120, null, (_file, error) => {
-                if(transform.Find("icon").GetComponent<Image>() != null) {
+                if(this != null && transform.Find("icon").GetComponent<Image>() != null) {
                     transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + (DDOLSingleton<UserData>.Instance.GetFirm(DDOLSingleton<UserData>.Instance.thisFirmId).organizationImg), 120, 120);
                 }
             });
@@ -79,14 +79,16 @@ public class StudentsWorkToolView : MonoBehaviour {
             // The loop index is copied so each callback and click handler keeps its own row, not
             // the last value of i.
             int num = i;
+            // The row is kept for the callback, since a redraw replaces objs and destroys this row.
+            GameObject row = objs[num];
             //头像
             if(SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _data.studentTaskDetailList[num].userHeadImg)) {
                 objs[i].transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _data.studentTaskDetailList[num].userHeadImg, 120, 120);
             } else {
                 // Download the missing avatar, then load it from the local folder in the callback.
                 Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + _data.studentTaskDetailList[num].userHeadImg, ResourcePool.GetBDUserImg(), 120, 120, null, (_file, error) => {
-                    if(objs[num].transform.Find("User").GetComponent<Image>() != null) {
-                        objs[num].transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _data.studentTaskDetailList[num].userHeadImg, 120, 120);
+                    if(row != null) {
+                        row.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _data.studentTaskDetailList[num].userHeadImg, 120, 120);
                     }
                 });
             }

@@ -104,6 +104,9 @@ public class WorkToolController : BaseUI<UIType>
             }
             else
             {
+                // The page was not loaded, so paging goes back to where it was.
+                workToolModel.page--;
+                isload = false;
                 //json.msg为返回的错误信息 自行处理UI显示
                 Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
             }
@@ -152,6 +155,8 @@ public class WorkToolController : BaseUI<UIType>
             {
                 workToolModel.rows.Clear();
             }
+            // The shown rows go with the old list.
+            Clear();
             OnLoad();
         }
     }

@@ -47,11 +47,13 @@ public class WorkToolView : MonoBehaviour
         }
         else
         {
+            string headImg = workToolModel.rows[_id].studentBasic.userHeadImg;
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + workToolModel.rows[_id].studentBasic.userHeadImg, ResourcePool.GetBDUserImg(),120,120,null, (file, error) => 
             {
-                if (a.transform.Find("User").GetComponent<Image>() != null)
+                // The pooled item may show another work by now, or the list may have been reloaded.
+                if (a.name == _id.ToString() && _id < workToolModel.rows.Count && workToolModel.rows[_id].studentBasic.userHeadImg == headImg)
                 {
-                    a.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + workToolModel.rows[_id].studentBasic.userHeadImg, 120,120);
+                    a.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120,120);
                 }
             });
         }

@@ -1,10 +1,13 @@
 // Homework and comments (teacher): the paid comment orders (lock, countdown, timeout, reopening after a
 // restart), the comment screen (sentences, recordings, text and voice comments, preview, submit) and the
-// class homework lists. teacher4's orders 1001 (ttl 5 s) and 1002 serve the timeout and submit jobs.
+// class homework lists. teacher4's orders 1001 (ttl 5 s) and 1002 serve the timeout and submit jobs;
+// teacher2's 114 and 115 get locked by another teacher.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using AssemblyCSharp.Assets.MVC;
 using AssemblyCSharp.Assets.Tool;
 using UnityEngine;
 using UnityEngine.UI;
@@ -181,6 +184,11 @@ namespace Tests
                 UI.Click(Player + "PlayBtn");
                 Assert.True(EngineHost.WaitUntil(() => UI.Has(Player + "PlayBtn"), 5));
                 Assert.Equal(0, slider.value);
+                UI.Click(Player + "PlayBtn");
+                UI.Click("CommentDetail/returnBtn");
+                UI.Click(Card + "[0]/content/user/sound/soundPlayBtn");
+                UI.Click("CommentDetail/preview/previewBtn");
+                Assert.True(UI.Has(Player + "PlayBtn") && !UI.Has(Player + "StopBtn"));
                 EngineHost.Click("CommentDetail/preview/postBtn");
                 UI.WaitFor("提交成功");
                 EngineHost.Settle();
@@ -208,6 +216,13 @@ namespace Tests
                 Assert.False(UI.Has("CommentDetail/EditTool") || UI.Has(Card + "[1]/content/teacher") || UI.Has("CommentDetail/preview"));
                 UI.Click(Card + "[0]/content/user/sound/AddSoundBtn");
                 EngineHost.Click(Mic);
+                EngineHost.Settle();
+                Assert.False(UI.Has("HintInfoPopUp") || UI.Has(Card + "[0]/content/teacher"));
+                Assert.Equal(0, Microphone.GetPosition(null));
+                UI.Click(Card + "[0]/content/user/sound/AddSoundBtn");
+                EngineHost.Press(Mic);
+                UI.Wait(0.7f);
+                EngineHost.Release(Mic);
                 UI.WaitFor("录制时间太短");
                 Assert.False(UI.Has(Card + "[0]/content/teacher"));
                 UI.Click(Card + "[0]/content/user/text/Text/AddTextBtn");
@@ -330,6 +345,48 @@ namespace Tests
                 Assert.Equal("Level.14", UI.Text("PopupCommentLevel/LevelBtn[14]/Text"));
                 Assert.False(UI.Has("PopupCommentLevel/LevelBtn[15]"));
             });
+        }
+
+        [Fact]
+        public void Orders_another_teacher_took_refuse_to_open_and_leave_the_list_on_refresh()
+        {
+            App.Run(() =>
+            {
+                OpenOrders("teacher2");
+                Assert.True(UI.Has(Row("NO:114")) && UI.Has(Row("NO:115")));
+                LockAs("multi", 2, 114);
+                UI.Click(Row("NO:114"));
+                Assert.Equal("该订单已被其他老师锁定", UI.Text("HintInfoPopUp/Panel/Text"));
+                Assert.False(UI.Has("Loading"));
+                UI.Click("CommentDetail/returnBtn");
+                Assert.Equal(new[] { "NO:115" }, Rows(Orders, "id/Text", "Text").Select(r => r.Split(' ')[0]));
+                LockAs("multi", 2, 115);
+                UI.Drag("CommentWorks/List", 0, -200);
+                Assert.Empty(Rows(Orders, "id/Text", "Text"));
+            });
+        }
+
+        /// <summary>Signs in as another teacher beside the app's own session and opens these orders there, which locks them.</summary>
+        static void LockAs(string user, int org, params int[] works)
+        {
+            string own = Global.token, uuid = null, code = null, token = null;
+            Singleton<WWWJson>.Instance.WWWGetJson<CaptchaImageData>(UIType.AboutUs, NetWork.CaptchaImage, "", j => uuid = j.uuid);
+            EngineHost.Settle();
+            EngineHost.WaitUntil(() => (code = UI.backend.Captcha(uuid)) != null, 5);
+            var login = new LitJson.JsonData();
+            login["username"] = user;
+            login["password"] = "123456";
+            login["code"] = code;
+            login["uuid"] = uuid;
+            Singleton<WWWJson>.Instance.WWWPostJson<LoginData>(UIType.AboutUs, NetWork.Login, login, j => token = j.token);
+            EngineHost.Settle();
+            Global.token = token;
+            foreach (int w in works)
+            {
+                Singleton<WWWJson>.Instance.WWWGetJson<DetailData>(UIType.AboutUs, NetWork.Detail, "organizationId=" + org + "&worksId=" + w + "&type=0&isLock=True", j => { });
+                EngineHost.Settle();
+            }
+            Global.token = own;
         }
 
         static void OpenOrders(string user)
