@@ -102,74 +102,74 @@ public class AllControl : MonoBehaviour
     public void ControlDay(int year, int month, int day = 0)
     {
         int days = System.DateTime.DaysInMonth(year, month);
-        int num = m_Day.transform.childCount;
-        int num2 = num;
+        int childCount = m_Day.transform.childCount;
+        int activeCount = childCount;
         for (int j = 0; j < m_Day.transform.childCount; j++)
         {
             if (!m_Day.transform.GetChild(j).gameObject.activeSelf)
             {
-                num2--;
+                activeCount--;
             }
         }
-        int a = days - num;
+        int toAdd = days - childCount;
         // If only one child exists it is the unfilled template, so every day is cloned from it and
-        // the template is then destroyed; e.g. 31 days with 1 child gives a = 31.
-        if (num == 1)
+        // the template is then destroyed; e.g. 31 days with 1 child gives toAdd = 31.
+        if (childCount == 1)
         {
-            a++;
+            toAdd++;
         }
         float m_y = m_Day.transform.GetChild(0).localPosition.y;
 
-        if (a > 0)
+        if (toAdd > 0)
         {
             GameObject obj = m_Day.transform.GetChild(0).gameObject;
-            int tcount = num;
-            if (num == 1)
+            int tcount = childCount;
+            if (childCount == 1)
             {
                 tcount--;
             }
-            for (int i = 0; i < a; i++)
+            for (int i = 0; i < toAdd; i++)
             {
                 Instantiate(obj, m_Day.transform).GetComponent<Text>().text = (i + 1 + tcount).ToString() + "日";
             }
-            if (num == 1)
+            if (childCount == 1)
             {
                 DestroyImmediate(obj);
             }
         }
         else
         {
-            // num2 counts only the active items; a positive difference re-enables hidden items, a
-            // negative one hides items from the end.
-            var num3 = days - num2;
-            if ((days - num2) >= 0)
+            // activeCount counts only the active items; a positive difference re-enables hidden
+            // items, a negative one hides items from the end.
+            var change = days - activeCount;
+            if ((days - activeCount) >= 0)
             {
-                for (var i = 0; i < num3; i++)
+                for (var i = 0; i < change; i++)
                 {
-                    m_Day.transform.GetChild(num2 + i).gameObject.SetActive(true);
+                    m_Day.transform.GetChild(activeCount + i).gameObject.SetActive(true);
                 }
             }
             else
             {
-                num3 = Mathf.Abs(num3);
-                bool tempnum = false;
-                for (var i = 0; i < num3; i++)
+                change = Mathf.Abs(change);
+                bool selectionHidden = false;
+                for (var i = 0; i < change; i++)
                 {
                     // If the selected day is hidden, for example the 31st when switching to a
                     // 30-day month, the selection moves to the last day still visible and the
-                    // scroll offset is moved back by num3 * size.
-                    if (m_Day.NowItemID == (num2 - 1) - i)
+                    // scroll offset is moved back by change * size.
+                    if (m_Day.NowItemID == (activeCount - 1) - i)
                     {
-                        tempnum = true;
+                        selectionHidden = true;
                     }
-                    m_Day.transform.GetChild((num2 - 1) - i).gameObject.SetActive(false);
+                    m_Day.transform.GetChild((activeCount - 1) - i).gameObject.SetActive(false);
                 }
-                if (tempnum)
+                if (selectionHidden)
                 {
-                    string newStr = m_Day.transform.GetChild((num2 - 1) - num3).GetComponent<Text>().text;
+                    string newStr = m_Day.transform.GetChild((activeCount - 1) - change).GetComponent<Text>().text;
                     newStr = newStr.Replace("日", "");
                     m_Day.NowItemID = int.Parse(newStr) - 1;
-                    m_y -= num3 * size;
+                    m_y -= change * size;
                 }
             }
         }

@@ -35,7 +35,7 @@ public class OpeningInitial : MonoBehaviour
                     // view together with the login screen.
                     if (Application.version != json.data.androidVersionInfo.versionNumber)
                     {
-                        Singleton<UIManager>.Instance.OpenUI(UIType.UpDataView, new object[] { json.data.androidVersionInfo.versionNumber, json.data.androidVersionInfo.downloadUrl });
+                        Singleton<UIManager>.Instance.OpenUI(UIType.UpDataView, json.data.androidVersionInfo.versionNumber, json.data.androidVersionInfo.downloadUrl);
                         Singleton<UIManager>.Instance.OpenUICloseOther(UIType.Login);
                     }
                     else

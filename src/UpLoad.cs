@@ -374,16 +374,16 @@ public class UpLoad : Singleton<UpLoad>
             {
                 if (_filesData is List<UpLoadAudioData> || _filesData is List<UpLoadShareData>)
                 {
-                    int tempnum = 0;
+                    int lastIndex = 0;
                     if (_filesData is List<UpLoadAudioData>)
                     {
-                        tempnum = ((List<UpLoadAudioData>)_filesData).Count - 1;
+                        lastIndex = ((List<UpLoadAudioData>)_filesData).Count - 1;
                     }
                     else if(_filesData is List<UpLoadShareData>)
                     {
-                        tempnum = ((List<UpLoadShareData>)_filesData).Count - 1;
+                        lastIndex = ((List<UpLoadShareData>)_filesData).Count - 1;
                     }
-                    if (upNum < tempnum)
+                    if (upNum < lastIndex)
                     {
                         upNum++;
                         sendPost(_netWork, _filesData, _progress, _Action);

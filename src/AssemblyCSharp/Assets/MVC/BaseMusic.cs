@@ -53,7 +53,7 @@ namespace AssemblyCSharp.Assets.MVC
                     _data.audioSource.loop = false;
                 }
                 _data.audioSource.playOnAwake = false;
-                audios.Add(_museType, new musicData() { audioSource = _data.audioSource });
+                audios.Add(_museType, _data);
             }
             return _data.audioSource;
         }

@@ -496,7 +496,7 @@ namespace AssemblyCSharp.Assets.Tool
                 // Splits at '>' and keeps the tags carrying time_len; at least three are required.
                 // The first gives content and symbol and the second perr_msg. The third's perr_msg
                 // becomes tone_perr_msg.
-                string[] xmlList = xml.Split((char)62);
+                string[] xmlList = xml.Split('>');
                 for (int i = 0; i < xmlList.Length; i++)
                 {
                     if (xmlList[i].Contains("time_len"))
@@ -505,9 +505,9 @@ namespace AssemblyCSharp.Assets.Tool
                     }
                 }
                 //<syll beg_pos="220" content="em" dp_message="0" end_pos="250" is_key="0" raw_score="-950942180273.200" serr_msg="0" tone_perr="" tone_perr_msg="0" total_score="56.47" word_stress="0" time_len="30" word_pos="0
-                SetDic(str[0].Split((char)32), left_tone);
-                SetDic(str[1].Split((char)32), left_perr);
-                SetDic(str[2].Split((char)32), left_content);
+                SetDic(str[0].Split(' '), left_tone);
+                SetDic(str[1].Split(' '), left_perr);
+                SetDic(str[2].Split(' '), left_content);
                 txtData.content = left_tone["content"];
                 txtData.symbol = left_tone["symbol"];
                 txtData.perr_msg = (Error)int.Parse(left_perr["perr_msg"]);
@@ -524,7 +524,7 @@ namespace AssemblyCSharp.Assets.Tool
                     {
                         // Attributes are split at spaces and '=', so a value containing either is
                         // cut short. A repeated attribute name makes Add throw.
-                        string[] left_ = strs[i].Split((char)61);
+                        string[] left_ = strs[i].Split('=');
                         dic.Add(left_[0].Replace("\"", string.Empty), left_[1].Replace("\"", string.Empty));
                     }
                 }

@@ -305,9 +305,7 @@ namespace AssemblyCSharp.Assets.Tool
 
         public static string GetFileRes(UIType _uiType)
         {
-            string path = string.Empty;
-            path = GetFileRes(_uiType.ToString());
-            return path;
+            return GetFileRes(_uiType.ToString());
         }
 
         public static string GetFileResContent(string _uiType)
@@ -422,9 +420,7 @@ namespace AssemblyCSharp.Assets.Tool
 
         public static string GetFileResContent(ResType _uiType)
         {
-            string path = string.Empty;
-            path = GetFileResContent(_uiType.ToString());
-            return path;
+            return GetFileResContent(_uiType.ToString());
         }
 
         public static string GetMusic(Music _music)
@@ -440,9 +436,7 @@ namespace AssemblyCSharp.Assets.Tool
 
         public static Music GetBgAudio(string _uiType)
         {
-            Music _music = Music.none;
-
-            return _music;
+            return Music.none;
         }
 
         public static Dictionary<string, UnityWebRequest> downReqMap = new Dictionary<string, UnityWebRequest>();

@@ -59,7 +59,7 @@ namespace AssemblyCSharp.Assets.Tool.DownLoad
         {
             File.Copy(OrignFile, NewFile, true);
         }
-        public static void RemoveFile(String OrignFile, String NewFile)
+        public static void MoveFile(String OrignFile, String NewFile)
         {
             File.Move(OrignFile, NewFile);
         }
