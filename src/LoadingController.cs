@@ -1,11 +1,13 @@
+using AssemblyCSharp.Assets.MVC;
+using AssemblyCSharp.Assets.Tool;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public class LoadingController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
+public class LoadingController : BaseUI<UIType>
 {
-    AssemblyCSharp.Assets.Tool.DownLoadFile downLoadFile = new AssemblyCSharp.Assets.Tool.DownLoadFile();
+    DownLoadFile downLoadFile = new DownLoadFile();
 
     private UIType GoToUI;
     private int ListLength;

@@ -1,8 +1,10 @@
 using LitJson;
+using AssemblyCSharp.Assets.MVC;
+using AssemblyCSharp.Assets.Tool;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public class LoginController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
+public class LoginController : BaseUI<UIType>
 {
     private LoginModel loginModel;
     private string uuid;
@@ -23,16 +25,16 @@ public class LoginController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
 
     protected override void OnLoadData()
     {
-        AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.MVC.UIManager>.Instance.OpenUI(UIType.Loading);
-        AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<Version>(UIType.UpDataView, NetWork.GetAppVersion, "", (Version json) =>
+        Singleton<UIManager>.Instance.OpenUI(UIType.Loading);
+        Singleton<WWWJson>.Instance.WWWGetJson<Version>(UIType.UpDataView, NetWork.GetAppVersion, "", (Version json) =>
         {
-            AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.MVC.UIManager>.Instance.CloseUI(UIType.Loading, 0);
+            Singleton<UIManager>.Instance.CloseUI(UIType.Loading, 0);
 
             if (json.code == 200)
             {
                 if (Application.version != json.data.androidVersionInfo.versionNumber)
                 {
-                    AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.MVC.UIManager>.Instance.OpenUI(UIType.UpDataView, json.data.androidVersionInfo.versionNumber, json.data.androidVersionInfo.downloadUrl);
+                    Singleton<UIManager>.Instance.OpenUI(UIType.UpDataView, json.data.androidVersionInfo.versionNumber, json.data.androidVersionInfo.downloadUrl);
                 }
             }
         });
@@ -44,7 +46,7 @@ public class LoginController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
     private void UpDateCodeImg()
     {
         loginModel.codeImage.sprite = null;
-        AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<CaptchaImageData>(GetUIType(), NetWork.CaptchaImage, "", (CaptchaImageData json) =>
+        Singleton<WWWJson>.Instance.WWWGetJson<CaptchaImageData>(GetUIType(), NetWork.CaptchaImage, "", (CaptchaImageData json) =>
         {
             loginModel.codeBase64img = json.img;
             uuid = json.uuid;
@@ -60,12 +62,12 @@ public class LoginController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
         }
         else if (_btn.name == "btn1")
         {
-            AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.MVC.UIManager>.Instance.OpenUI(UIType.AboutUs, true);
+            Singleton<UIManager>.Instance.OpenUI(UIType.AboutUs, true);
 
         }
         else if (_btn.name == "btn2")
         {
-            AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.MVC.UIManager>.Instance.OpenUI(UIType.AboutUs, false);
+            Singleton<UIManager>.Instance.OpenUI(UIType.AboutUs, false);
         }
         else if (_btn.name == "btn")
         {
@@ -80,25 +82,25 @@ public class LoginController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
                     _data["password"] = loginModel.passWord.text;
                     _data["code"] = loginModel.code.text;
                     _data["uuid"] = uuid;
-                    AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWPostJson<LoginData>(GetUIType(), NetWork.Login, _data, (LoginData json) =>
+                    Singleton<WWWJson>.Instance.WWWPostJson<LoginData>(GetUIType(), NetWork.Login, _data, (LoginData json) =>
                     {
                         if (json.code == 200)
                         {
                             Global.token = json.token;
                             PlayerPrefs.SetString("token", Global.token);
                             PlayerPrefs.SetString("user", loginModel.user.text);
-                            AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<GetInfoData>(GetUIType(), NetWork.GetInfo, "", (GetInfoData jsonData) =>
+                            Singleton<WWWJson>.Instance.WWWGetJson<GetInfoData>(GetUIType(), NetWork.GetInfo, "", (GetInfoData jsonData) =>
                             {
                                 if (jsonData.code == 200)
                                 {
-                                    AssemblyCSharp.Assets.MVC.DDOLSingleton<UserData>.Instance.user = jsonData.user;
+                                    DDOLSingleton<UserData>.Instance.user = jsonData.user;
                                     SceneManager.LoadScene("main");
                                 }
                             });
                         }
                         else
                         {
-                            AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.MVC.UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
+                            Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
                             UpDateCodeImg();
                         }
                     }
@@ -106,12 +108,12 @@ public class LoginController : AssemblyCSharp.Assets.MVC.BaseUI<UIType>
                 }
                 else
                 {
-                    AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.MVC.UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, "账号、密码、验证码不能为空");
+                    Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, "账号、密码、验证码不能为空");
                 }
             }
             else
             {
-                AssemblyCSharp.Assets.MVC.Singleton<AssemblyCSharp.Assets.MVC.UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, "请勾选用户协议");
+                Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, "请勾选用户协议");
             }
 
         }

@@ -5,7 +5,7 @@ using AssemblyCSharp.Assets.MVC;
 using AssemblyCSharp.Assets.Tool;
 
 /// <summary>
-/// ﻿声明最后的用户数据
+/// 声明最后的用户数据
 /// </summary>
 public class UserData : DDOLSingleton<UserData>
 {
@@ -60,17 +60,17 @@ public class UserData : DDOLSingleton<UserData>
 
 
     /// <summary>
-    /// ﻿我的机构
+    /// 我的机构
     /// </summary>
     public int thisFirmId;
     /// <summary>
-    /// ﻿机构数据集
+    /// 机构数据集
     /// </summary>
     public List<FirmData.FirmInfo> firmData;
 
 
     /// <summary>
-    /// ﻿课程数据集
+    /// 课程数据集
     /// </summary>
     public List<StageData.LevelInfo> courseData;
 
