@@ -71,7 +71,7 @@ public class ChargebackController : BaseUI<UIType>
         // The page is incremented before the request, so the first call after a reset (page 0)
         // asks for page 1. isload stays true until a full page arrives, which blocks duplicate
         // requests meanwhile.
-        Singleton<WWWJson>.Instance.WWWGetJson<ChargebackData>(GetUIType(), NetWork.QueryOrganizationOrderApply, string.Concat("organizationId=&status=0&pageNum=", chargebackModel.page, "&pageSize=", chargebackModel.size), (json) =>
+        Singleton<WWWJson>.Instance.WWWGetJson<ChargebackData>(GetUIType(), NetWork.QueryOrganizationOrderApply, "organizationId=&status=0&pageNum=" + chargebackModel.page + "&pageSize=" + chargebackModel.size, (json) =>
         {
             Singleton<UIManager>.Instance.CloseUI(UIType.Loading, 0f);
             //处理回调信息

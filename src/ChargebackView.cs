@@ -34,18 +34,18 @@ public class ChargebackView : MonoBehaviour
     private void ChargeBackAdd(int _id)
     {
         // Pooled objects may keep old sprites, so both images are cleared before new ones load.
-        GameObject a = Singleton<ObjectPool>.Instance.Add(ResType.ChargebackList, 1)[0];
-        chargebackModel.addGameList[_id] = a;
-        a.transform.Find("icon").GetComponent<Image>().sprite = null;
-        a.transform.Find("user").GetComponent<Image>().sprite = null;
-        a.transform.SetParent(chargebackModel.list.transform, false);
+        GameObject row = Singleton<ObjectPool>.Instance.Add(ResType.ChargebackList, 1)[0];
+        chargebackModel.addGameList[_id] = row;
+        row.transform.Find("icon").GetComponent<Image>().sprite = null;
+        row.transform.Find("user").GetComponent<Image>().sprite = null;
+        row.transform.SetParent(chargebackModel.list.transform, false);
         // Row i sits at -(i*380+20), which matches the 380 row height used for the content size.
-        a.transform.localPosition = new Vector2(0, -_id * 380 - 20);
-        a.transform.Find("icon/Text").GetComponent<Text>().text = DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationName;
-        a.transform.Find("icon/Message").GetComponent<Text>().text = chargebackModel.rows[_id].shopName;
+        row.transform.localPosition = new Vector2(0, -_id * 380 - 20);
+        row.transform.Find("icon/Text").GetComponent<Text>().text = DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationName;
+        row.transform.Find("icon/Message").GetComponent<Text>().text = chargebackModel.rows[_id].shopName;
         if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg))
         {
-            a.transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg, 120, 120);
+            row.transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg, 120, 120);
         }
         else
         {
@@ -55,53 +55,53 @@ public class ChargebackView : MonoBehaviour
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebFirmImg() + DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg, ResourcePool.GetBDFirmImg(), 120, 120, null, (file, error) =>
             {
                 // The pooled row may show another order by now, or the list may have been reloaded.
-                if (a.name == _id.ToString() && _id < chargebackModel.rows.Count && DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg == firmImg)
+                if (row.name == _id.ToString() && _id < chargebackModel.rows.Count && DDOLSingleton<UserData>.Instance.GetFirm(chargebackModel.rows[_id].organizationId).organizationImg == firmImg)
                 {
-                    a.transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + firmImg, 120, 120);
+                    row.transform.Find("icon").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + firmImg, 120, 120);
                 }
             });
         }
-        a.transform.Find("user/Name").GetComponent<Text>().text = chargebackModel.rows[_id].studentBasic.remarkName + "(" + chargebackModel.rows[_id].studentBasic.userPhone + ")";
-        a.transform.Find("user/Message").GetComponent<Text>().text ="性别："+chargebackModel.rows[_id].studentBasic.userSex+ " 年龄：" + chargebackModel.rows[_id].studentBasic.userAge +"岁";
+        row.transform.Find("user/Name").GetComponent<Text>().text = chargebackModel.rows[_id].studentBasic.remarkName + "(" + chargebackModel.rows[_id].studentBasic.userPhone + ")";
+        row.transform.Find("user/Message").GetComponent<Text>().text ="性别："+chargebackModel.rows[_id].studentBasic.userSex+ " 年龄：" + chargebackModel.rows[_id].studentBasic.userAge +"岁";
         if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + chargebackModel.rows[_id].studentBasic.userHeadImg))
         {
-            a.transform.Find("user").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + chargebackModel.rows[_id].studentBasic.userHeadImg, 120, 120);
+            row.transform.Find("user").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + chargebackModel.rows[_id].studentBasic.userHeadImg, 120, 120);
         }
         else
         {
             string headImg = chargebackModel.rows[_id].studentBasic.userHeadImg;
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + chargebackModel.rows[_id].studentBasic.userHeadImg, ResourcePool.GetBDUserImg(), 120, 120, null, (file, error) =>
             {
-                if (a.name == _id.ToString() && _id < chargebackModel.rows.Count && chargebackModel.rows[_id].studentBasic.userHeadImg == headImg)
+                if (row.name == _id.ToString() && _id < chargebackModel.rows.Count && chargebackModel.rows[_id].studentBasic.userHeadImg == headImg)
                 {
-                    a.transform.Find("user").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120, 120);
+                    row.transform.Find("user").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120, 120);
                 }
             });
         }
         // The object name stores the row index. The click handlers read the index back from the
         // name because the pooled object can be reused for another row.
-        a.name = _id.ToString();
+        row.name = _id.ToString();
         // Buttons are added only once per pooled object, so a reused object keeps its first
-        // listener, which resolves the row through a.name.
-        if (!a.transform.Find("falseBtn").GetComponent<Button>())
+        // listener, which resolves the row through row.name.
+        if (!row.transform.Find("falseBtn").GetComponent<Button>())
         {
-            a.transform.Find("falseBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
+            row.transform.Find("falseBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
             {
                 Action act = () =>
                 {
-                    GetComponent<ChargebackController>().ChargeBackReturn(chargebackModel.rows[int.Parse(a.name)],false);
+                    GetComponent<ChargebackController>().ChargeBackReturn(chargebackModel.rows[int.Parse(row.name)],false);
                 };
                 // The refund is rejected only after the user confirms in the popup.
                 Singleton<UIManager>.Instance.OpenUI(UIType.PopupChoose, "是否驳回此订单", act);
             });
         }
-        if (!a.transform.Find("trueBtn").GetComponent<Button>())
+        if (!row.transform.Find("trueBtn").GetComponent<Button>())
         {
-            a.transform.Find("trueBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
+            row.transform.Find("trueBtn").gameObject.AddComponent<Button>().onClick.AddListener(() =>
             {
                 Action act = () =>
                 {
-                    GetComponent<ChargebackController>().ChargeBackReturn(chargebackModel.rows[int.Parse(a.name)], true);
+                    GetComponent<ChargebackController>().ChargeBackReturn(chargebackModel.rows[int.Parse(row.name)], true);
                 };
                 Singleton<UIManager>.Instance.OpenUI(UIType.PopupChoose, "是否同意退款", act);
             });

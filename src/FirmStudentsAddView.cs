@@ -12,10 +12,10 @@ public class FirmStudentsAddView : MonoBehaviour {
     /// </summary>
     private void Awake() {
         firmStudentsAddModel = GetComponent<FirmStudentsAddModel>();
-        firmStudentsAddModel.firmImgUrlChange += firmImgUrlChange;
+        firmStudentsAddModel.firmImgUrlChange += FirmImgUrlChange;
     }
 
-    private void firmImgUrlChange(string _url) {
+    private void FirmImgUrlChange(string _url) {
         // Uses the cached file when present, otherwise downloads into the local firm-image folder
         // and then loads it from disk.
         if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDFirmImg()) + _url)) {
@@ -33,6 +33,6 @@ public class FirmStudentsAddView : MonoBehaviour {
     }
 
     private void OnDestroy() {
-        firmStudentsAddModel.firmImgUrlChange -= firmImgUrlChange;
+        firmStudentsAddModel.firmImgUrlChange -= FirmImgUrlChange;
     }
 }

@@ -125,13 +125,13 @@ public class TeacherDetailView : MonoBehaviour
 
                 // A Button is added and wired only if none exists, so a reused row keeps the
                 // listener it already has.
-                if (!(bool) roleList[_j].transform.Find("btn/on").GetComponent<Button>())
+                if (!roleList[_j].transform.Find("btn/on").GetComponent<Button>())
                     roleList[_j].transform.Find("btn/on").gameObject.AddComponent<Button>().onClick.AddListener(() =>
                     {
                         // The visible "on" button asks for true.
                         GetComponent<TeacherDetailController>().OpenRole(_list[_i], _list[_i].roleBasicList[_j], true);
                     });
-                if (!(bool)roleList[_j].transform.Find("btn/off").GetComponent<Button>())
+                if (!roleList[_j].transform.Find("btn/off").GetComponent<Button>())
                 roleList[_j].transform.Find("btn/off").gameObject.AddComponent<Button>().onClick.AddListener(() =>
                 {
                     GetComponent<TeacherDetailController>().OpenRole(_list[_i], _list[_i].roleBasicList[_j], false);
@@ -185,12 +185,12 @@ public class TeacherDetailView : MonoBehaviour
             int _i = i;
             // Writes the index to the Unity console on every row.
             print(i);
-            if (!(bool)objs[i].transform.Find("btn/on").GetComponent<Button>())
+            if (!objs[i].transform.Find("btn/on").GetComponent<Button>())
                 objs[i].transform.Find("btn/on").gameObject.AddComponent<Button>().onClick.AddListener(() =>
                 {
                     GetComponent<TeacherDetailController>().OpenRole(teacherDetailModel.limitFirm, _list[_i], true);
                 }); 
-            if (!(bool)objs[i].transform.Find("btn/off").GetComponent<Button>())
+            if (!objs[i].transform.Find("btn/off").GetComponent<Button>())
                 objs[i].transform.Find("btn/off").gameObject.AddComponent<Button>().onClick.AddListener(() =>
                 {
                     GetComponent<TeacherDetailController>().OpenRole(teacherDetailModel.limitFirm, _list[_i], false);

@@ -113,7 +113,7 @@ public class TeacherToolView : MonoBehaviour
             });
         }
         // Pooled objects keep their Button and listener, so one is added only the first time.
-        if (_go.transform.GetComponent<Button>() == false)
+        if (!_go.transform.GetComponent<Button>())
             _go.AddComponent<Button>().onClick.AddListener(() =>
             {
                 if (teacherToolModel.isChoose)
