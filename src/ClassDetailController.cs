@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
+using AssemblyCSharp.Assets.Tool;
 using MVC = AssemblyCSharp.Assets.MVC;
 
 /// <summary>
@@ -56,7 +57,7 @@ public class ClassDetailController : MVC.BaseUI<UIType>
             if (waitUnLockPlanUnit != null)
             {
                 MVC.Singleton<MVC.UIManager>.Instance.OpenUI(UIType.Loading);
-                MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<BaseData>(
+                MVC.Singleton<WWWJson>.Instance.WWWGetJson<BaseData>(
                     GetUIType(),
                     NetWork.UnLockUnitStudyPlan,
                     "classId=" + classId + "&isLock=False&planUnit=" + waitUnLockPlanUnit.planUnit,
@@ -82,7 +83,7 @@ public class ClassDetailController : MVC.BaseUI<UIType>
             MVC.Singleton<MVC.UIManager>.Instance.OpenUI(UIType.Loading);
             WWWForm form = new WWWForm();
             form.AddField("classId", classId); //班级Id
-            MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWPostJson<BaseData>(
+            MVC.Singleton<WWWJson>.Instance.WWWPostJson<BaseData>(
                 GetUIType(),
                 NetWork.BeginClass,
                 form,
@@ -104,7 +105,7 @@ public class ClassDetailController : MVC.BaseUI<UIType>
             MVC.Singleton<MVC.UIManager>.Instance.OpenUI(UIType.Loading);
             WWWForm form = new WWWForm();
             form.AddField("classId", classId); //班级Id
-            MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWPostJson<BaseData>(
+            MVC.Singleton<WWWJson>.Instance.WWWPostJson<BaseData>(
                 GetUIType(),
                 NetWork.EndingClass,
                 form,
@@ -139,7 +140,7 @@ public class ClassDetailController : MVC.BaseUI<UIType>
                 JsonData noticeJson = new JsonData();
                 noticeJson["classId"] = classId;
                 noticeJson["noticeContent"] = str;
-                MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWPostJson<BaseData>(
+                MVC.Singleton<WWWJson>.Instance.WWWPostJson<BaseData>(
                     GetUIType(),
                     NetWork.UpdateClassNotice,
                     noticeJson,
@@ -189,7 +190,7 @@ public class ClassDetailController : MVC.BaseUI<UIType>
         classDetailModel.project.transform.Find("unLockProjectNextBtn").gameObject.SetActive(false);
         classDetailModel.classMessageBtn.gameObject.SetActive(false);
         MVC.Singleton<MVC.UIManager>.Instance.OpenUI(UIType.Loading);
-        MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<ClassDataInfo>(
+        MVC.Singleton<WWWJson>.Instance.WWWGetJson<ClassDataInfo>(
             GetUIType(),
             NetWork.GetClassDetailByClassId,
             "classId=" + classId,
@@ -201,7 +202,7 @@ public class ClassDetailController : MVC.BaseUI<UIType>
                 // fails, because it sits outside that code check.
                 if (json.code == 200)
                 {
-                    MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<ClassPlanData>(
+                    MVC.Singleton<WWWJson>.Instance.WWWGetJson<ClassPlanData>(
                         GetUIType(),
                         NetWork.QueryStudyPlanByClassId,
                         "classId=" + classId + "&readLevel=" + json.data.classReadLevel + "&pageNum=1&pageSize=999",
@@ -229,7 +230,7 @@ public class ClassDetailController : MVC.BaseUI<UIType>
                             {
                                 MVC.Singleton<MVC.UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, jsonPlan.msg);
                             }
-                            MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<ClassWorkList>(
+                            MVC.Singleton<WWWJson>.Instance.WWWGetJson<ClassWorkList>(
                                 GetUIType(),
                                 NetWork.ClassDetail,
                                 "classId=" + classId,
@@ -335,7 +336,7 @@ public class ClassDetailController : MVC.BaseUI<UIType>
                                     {
                                         MVC.Singleton<MVC.UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, jsonWork.msg);
                                     }
-                                    MVC.Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<ClassNoticeData>(
+                                    MVC.Singleton<WWWJson>.Instance.WWWGetJson<ClassNoticeData>(
                                         GetUIType(),
                                         NetWork.ClassNoticeList,
                                         "classId=" + classId + "&pageNum=1&pageSize=999",

@@ -38,7 +38,7 @@ public class ClassDetailView : MonoBehaviour
                 Destroy(teacherObjs[i]);
             }
         }
-        teacherObjs = MVC.Singleton<AssemblyCSharp.Assets.Tool.ObjectPool>.Instance.Add(ResType.ClassDetailTeacherList, _list.Count);
+        teacherObjs = MVC.Singleton<ObjectPool>.Instance.Add(ResType.ClassDetailTeacherList, _list.Count);
         for (int i = 0; i < teacherObjs.Count; i++)
         {
             teacherObjs[i].transform.SetParent(classDetailModel.Teachers.transform.Find("list").transform, false);
@@ -52,11 +52,11 @@ public class ClassDetailView : MonoBehaviour
             if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].avatar))
             {
                 print(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].avatar);
-                teacherObjs[index].transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].avatar, 120, 120);
+                teacherObjs[index].transform.GetComponent<Image>().sprite = MVC.Singleton<MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].avatar, 120, 120);
             }
             else
             {
-                MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.WebImage(
+                MVC.Singleton<MVC.BaseImage>.Instance.WebImage(
                     ResourcePool.GetWebUserHeadImg() + _list[index].avatar,
                     ResourcePool.GetBDUserImg(),
                     120,
@@ -67,7 +67,7 @@ public class ClassDetailView : MonoBehaviour
                         // Runs when the download finishes; a row destroyed by a rebuild is skipped.
                         if (row != null)
                         {
-                            row.transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg())+ avatar,120,120);
+                            row.transform.GetComponent<Image>().sprite = MVC.Singleton<MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg())+ avatar,120,120);
                         }
                     });
             }
@@ -86,7 +86,7 @@ public class ClassDetailView : MonoBehaviour
         // teachers puts Students at -1200.
         classDetailModel.Students.transform.localPosition = new Vector2(0, classDetailModel.Teachers.transform.localPosition.y - (classDetailModel.rowsTeacher.Count * 100) - 100);
 
-        studentObjs = MVC.Singleton<AssemblyCSharp.Assets.Tool.ObjectPool>.Instance.Add(ResType.ClassDetailStudentList, _list.Count);
+        studentObjs = MVC.Singleton<ObjectPool>.Instance.Add(ResType.ClassDetailStudentList, _list.Count);
         for (int i = 0; i < studentObjs.Count; i++)
         {
             studentObjs[i].transform.SetParent(classDetailModel.Students.transform.Find("list").transform, false);
@@ -100,11 +100,11 @@ public class ClassDetailView : MonoBehaviour
             string headImg = _list[index].userHeadImg;
             if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].userHeadImg))
             {
-                studentObjs[index].transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].userHeadImg, 120, 120);
+                studentObjs[index].transform.GetComponent<Image>().sprite = MVC.Singleton<MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + _list[index].userHeadImg, 120, 120);
             }
             else
             {
-                MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.WebImage(
+                MVC.Singleton<MVC.BaseImage>.Instance.WebImage(
                     ResourcePool.GetWebUserHeadImg() + _list[index].userHeadImg,
                     ResourcePool.GetBDUserImg(),
                     120,
@@ -114,7 +114,7 @@ public class ClassDetailView : MonoBehaviour
                     {
                         if (row != null)
                         {
-                            row.transform.GetComponent<Image>().sprite = MVC.Singleton<AssemblyCSharp.Assets.MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120, 120);
+                            row.transform.GetComponent<Image>().sprite = MVC.Singleton<MVC.BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120, 120);
                         }
                     });
             }

@@ -84,7 +84,7 @@ public class ClassProjectEditView : MonoBehaviour
                             GetComponent<ClassProjectEditController>().RemoveProject(int.Parse(_list[i0].studyPlanList[j2].id.ToString()));
                         };
                         // Deletes only after the teacher confirms in the choice popup.
-                        Singleton<UIManager>.Instance.OpenUI(UIType.PopupChoose, "是否删除当前课程计划", (Action)action);
+                        Singleton<UIManager>.Instance.OpenUI(UIType.PopupChoose, "是否删除当前课程计划", action);
                     });
                 }
             }

@@ -301,7 +301,7 @@ public class ClassToolController : BaseUI<UIType>
             {
                 classToolModel.page--;
                 isload = false;
-                Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, new object[] { json.msg });
+                Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
             }
         });
     }

@@ -103,7 +103,7 @@ public class ClassToolView : MonoBehaviour
         {
             prefab.AddComponent<Button>().onClick.AddListener(delegate ()
             {
-                Singleton<UIManager>.Instance.OpenUI(UIType.ClassData_Detail, new object[] { classToolModel.rows[int.Parse(prefab.name)].id });
+                Singleton<UIManager>.Instance.OpenUI(UIType.ClassData_Detail, classToolModel.rows[int.Parse(prefab.name)].id);
             });
         }
     }
