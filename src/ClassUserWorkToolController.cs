@@ -130,7 +130,7 @@ public class ClassUserWorkToolController : BaseUI<UIType>
                 // The page was not loaded, so paging goes back to where it was.
                 classUserWorkToolModel.page--;
                 isload = false;
-                Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, new object[] { json.msg });
+                Singleton<UIManager>.Instance.OpenUI(UIType.HintInfoPopUp, json.msg);
             }
         });
     }

@@ -109,17 +109,17 @@ public class ClassUserWorkToolView : MonoBehaviour
                     }
                 }
                 // Null comment text and audio are passed on as empty strings.
-                string s1 = "";
+                string commentText = "";
                 if (classUserWorkToolModel.rows[int.Parse(game.name)].commentText != null)
                 {
-                    s1 = classUserWorkToolModel.rows[int.Parse(game.name)].commentText;
+                    commentText = classUserWorkToolModel.rows[int.Parse(game.name)].commentText;
                 }
-                string s2 = "";
+                string commentAudio = "";
                 if (classUserWorkToolModel.rows[int.Parse(game.name)].commentAudio != null)
                 {
-                    s2 = classUserWorkToolModel.rows[int.Parse(game.name)].commentAudio;
+                    commentAudio = classUserWorkToolModel.rows[int.Parse(game.name)].commentAudio;
                 }
-                Singleton<UIManager>.Instance.OpenUI(UIType.Teacher_CommentDetail, classUserWorkToolModel.rows[int.Parse(game.name)].worksId, classUserWorkToolModel.rows[int.Parse(game.name)].listId, 1, false, isTeacher, s1, s2);
+                Singleton<UIManager>.Instance.OpenUI(UIType.Teacher_CommentDetail, classUserWorkToolModel.rows[int.Parse(game.name)].worksId, classUserWorkToolModel.rows[int.Parse(game.name)].listId, 1, false, isTeacher, commentText, commentAudio);
             });
         }
     }

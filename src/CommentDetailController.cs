@@ -12,7 +12,7 @@ using AssemblyCSharp.Assets.Tool.DownLoad;
 /// <summary>
 /// 作品点评
 /// </summary>
-public class CommentDetailController : AssemblyCSharp.Assets.MVC.BaseUI<UIType> {
+public class CommentDetailController : BaseUI<UIType> {
 
     /// <summary>
     /// 作品ID
@@ -229,7 +229,7 @@ public class CommentDetailController : AssemblyCSharp.Assets.MVC.BaseUI<UIType> 
                     // percent. Example: 4 files, num 2, progress 0.5 gives 25 + 12.5 = 37.
                     dlNum = downLoadFile.DownLoadRes(_files, (int num, float progress) => {
                         // _pro only rises so the bar never moves backwards between files.
-                        if (_pro < (int)((float)(dlNum - num - 1) / (float)dlNum * 100 + progress * 100 / dlNum)) { _pro = (int)((float)(dlNum - num - 1) / (float)dlNum * 100 + progress * 100 / dlNum); }
+                        if (_pro < (int)((float)(dlNum - num - 1) / dlNum * 100 + progress * 100 / dlNum)) { _pro = (int)((float)(dlNum - num - 1) / dlNum * 100 + progress * 100 / dlNum); }
                         // Shown as at least 1% so the loading text never reads 0.
                         if (_pro < 1) { _pro = 1; }
                         Send(UIType.Loading, "DownLoadFile", "下载:" + _pro + "%");
@@ -337,19 +337,19 @@ public class CommentDetailController : AssemblyCSharp.Assets.MVC.BaseUI<UIType> 
         }
         else if (_btn.name == "postBtn") {
             bool _cheack = true;
-            string _commentAudio = "";
+            string _commentText = "";
             for (int i = 0; i < commentDetailModel.audioList.Count; i++) {
                 if (!string.IsNullOrEmpty(commentDetailModel.audioList[i].text)) {
                     // Every entry, including empty ones written as "null", gets the "<','>"
                     // separator so positions stay aligned with sentences.
-                    _commentAudio = _commentAudio + commentDetailModel.audioList[i].text + "<','>";
+                    _commentText = _commentText + commentDetailModel.audioList[i].text + "<','>";
                 }
                 else {
-                    _commentAudio += "null<','>";
+                    _commentText += "null<','>";
                 }
             }
             // Submission needs the preview step, which is what sets TeacherAudio's clip.
-            if (_commentAudio.Length == 0 || commentDetailModel.TeacherAudio.audio.clip == null) {
+            if (_commentText.Length == 0 || commentDetailModel.TeacherAudio.audio.clip == null) {
                 _cheack = false;
             }
             if (_cheack) {
@@ -359,7 +359,7 @@ public class CommentDetailController : AssemblyCSharp.Assets.MVC.BaseUI<UIType> 
                 _mWWWForm.AddField("worksId", workId);
                 _mWWWForm.AddField("isLock", commentDetailModel.islock);
                 // The trailing 5-character "<','>" separator is removed.
-                _mWWWForm.AddField("commentText", _commentAudio.Substring(0, _commentAudio.Length - 5));
+                _mWWWForm.AddField("commentText", _commentText.Substring(0, _commentText.Length - 5));
                 for (int i = 0; i < commentDetailModel.audioList.Count; i++) {
                     if (!string.IsNullOrEmpty(commentDetailModel.audioList[i].recordWav)) {
                         // One file is sent per entry, empty where nothing was recorded, so the

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using LitJson;
 using AssemblyCSharp.Assets.MVC;
 using AssemblyCSharp.Assets.Tool;
+using AssemblyCSharp.Assets.Tool.DownLoad;
 using System;
 
 /// <summary>
@@ -60,7 +61,7 @@ public class ReportDetailController : BaseUI<UIType>
             _files = new List<FileInfoData>();
         }
         // Previous downloads are cleared before the new audio is fetched.
-        AssemblyCSharp.Assets.Tool.DownLoad.SystemIO.RemoveDirectory(ResourcePool.GetDownLoadFileDirectory("RecordWav"));
+        SystemIO.RemoveDirectory(ResourcePool.GetDownLoadFileDirectory("RecordWav"));
         int _dlNum = 0;
         float _pro = 0;
         Singleton<WWWJson>.Instance.WWWGetJson<DetailData>(GetUIType(), NetWork.Detail,

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using AssemblyCSharp.Assets.MVC;
+using AssemblyCSharp.Assets.Tool;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -77,7 +78,7 @@ public class ReportWorksController : BaseUI<UIType>
         isload = true;
         reportWorksModel.page++;
         Singleton<UIManager>.Instance.OpenUI(UIType.Loading);
-        Singleton<AssemblyCSharp.Assets.Tool.WWWJson>.Instance.WWWGetJson<OrderData>(GetUIType(), NetWork.Orders, "listType=" + 1 + "&pageNum=" + reportWorksModel.page + "&pageSize=" + reportWorksModel.size, (json) => {
+        Singleton<WWWJson>.Instance.WWWGetJson<OrderData>(GetUIType(), NetWork.Orders, "listType=1&pageNum=" + reportWorksModel.page + "&pageSize=" + reportWorksModel.size, (json) => {
             Singleton<UIManager>.Instance.CloseUI(UIType.Loading, 0);
             if (json.code == 200)
             {

@@ -65,7 +65,7 @@ public class ReportWorksView : MonoBehaviour {
         if (!obj.GetComponent<Button>())
         {
             obj.AddComponent<Button>().onClick.AddListener(() => {
-               Singleton<UIManager>.Instance.OpenUI(UIType.Teacher_ReportDetail, new object[]{ reportWorksModel.rows[int.Parse(obj.name)].worksId , reportWorksModel.rows[int.Parse(obj.name)].listId});
+               Singleton<UIManager>.Instance.OpenUI(UIType.Teacher_ReportDetail, reportWorksModel.rows[int.Parse(obj.name)].worksId, reportWorksModel.rows[int.Parse(obj.name)].listId);
             });
         }
     }

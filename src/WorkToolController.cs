@@ -70,7 +70,7 @@ public class WorkToolController : BaseUI<UIType>
         Singleton<UIManager>.Instance.OpenUI(UIType.Loading);
         // Requests reports with checkStatus=2, one page at a time; the page is incremented before
         // the call, so the first request after a reset asks for page 1.
-        Singleton<WWWJson>.Instance.WWWGetJson<WorkRecheckData>(GetUIType(), NetWork.QueryAppReportRecordList, string.Concat ("checkStatus=2&pageNum=", workToolModel.page, "&pageSize=", workToolModel.size), (json) =>
+        Singleton<WWWJson>.Instance.WWWGetJson<WorkRecheckData>(GetUIType(), NetWork.QueryAppReportRecordList, "checkStatus=2&pageNum=" + workToolModel.page + "&pageSize=" + workToolModel.size, (json) =>
         {
             Singleton<UIManager>.Instance.CloseUI(UIType.Loading, 0f);
             //处理回调信息

@@ -32,18 +32,18 @@ public class WorkToolView : MonoBehaviour
     /// <param name="_id"></param>
     private void WorkAdd(int _id)
     {
-        GameObject a = Singleton<ObjectPool>.Instance.Add(ResType.WorkToolList, 1)[0];
-        workToolModel.addGameList[_id] = a;
-        a.transform.Find("User").GetComponent<Image>().sprite = null;
-        a.transform.SetParent(workToolModel.list.transform, false);
+        GameObject row = Singleton<ObjectPool>.Instance.Add(ResType.WorkToolList, 1)[0];
+        workToolModel.addGameList[_id] = row;
+        row.transform.Find("User").GetComponent<Image>().sprite = null;
+        row.transform.SetParent(workToolModel.list.transform, false);
         // Row i is placed at -(i*320+20), which keeps it aligned with the 320 row height.
-        a.transform.localPosition = new Vector2(0, -_id * 320 - 20);
-        a.transform.Find("Message").GetComponent<Text>().text = workToolModel.rows[_id].message;
-        a.transform.Find("User/Name").GetComponent<Text>().text = workToolModel.rows[_id].studentBasic.remarkName;
-        a.transform.Find("User/Message").GetComponent<Text>().text = "性别："+ workToolModel.rows[_id].studentBasic.userSex + " 年龄："+ workToolModel.rows[_id].studentBasic.userAge + "岁";
+        row.transform.localPosition = new Vector2(0, -_id * 320 - 20);
+        row.transform.Find("Message").GetComponent<Text>().text = workToolModel.rows[_id].message;
+        row.transform.Find("User/Name").GetComponent<Text>().text = workToolModel.rows[_id].studentBasic.remarkName;
+        row.transform.Find("User/Message").GetComponent<Text>().text = "性别："+ workToolModel.rows[_id].studentBasic.userSex + " 年龄："+ workToolModel.rows[_id].studentBasic.userAge + "岁";
         if (SystemIO.IsExistsFile(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + workToolModel.rows[_id].studentBasic.userHeadImg))
         {
-            a.transform.Find("User").GetComponent<Image>().sprite =Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + workToolModel.rows[_id].studentBasic.userHeadImg, 120,120);
+            row.transform.Find("User").GetComponent<Image>().sprite =Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + workToolModel.rows[_id].studentBasic.userHeadImg, 120,120);
         }
         else
         {
@@ -51,21 +51,21 @@ public class WorkToolView : MonoBehaviour
             Singleton<BaseImage>.Instance.WebImage(ResourcePool.GetWebUserHeadImg() + workToolModel.rows[_id].studentBasic.userHeadImg, ResourcePool.GetBDUserImg(),120,120,null, (file, error) => 
             {
                 // The pooled item may show another work by now, or the list may have been reloaded.
-                if (a.name == _id.ToString() && _id < workToolModel.rows.Count && workToolModel.rows[_id].studentBasic.userHeadImg == headImg)
+                if (row.name == _id.ToString() && _id < workToolModel.rows.Count && workToolModel.rows[_id].studentBasic.userHeadImg == headImg)
                 {
-                    a.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120,120);
+                    row.transform.Find("User").GetComponent<Image>().sprite = Singleton<BaseImage>.Instance.Image(ResourcePool.GetDownLoadFileDirectory(ResourcePool.GetBDUserImg()) + headImg, 120,120);
                 }
             });
         }
         // The name holds the row index so the one-time click handler finds the current row of a
         // reused pooled object.
-        a.name = _id.ToString();
-        if (!a.GetComponent<Button>())
+        row.name = _id.ToString();
+        if (!row.GetComponent<Button>())
         {
-            a.gameObject.AddComponent<Button>().onClick.AddListener(() =>
+            row.AddComponent<Button>().onClick.AddListener(() =>
             {
                 // Opens the report detail with the work id, the list id and the "user" argument.
-                Singleton<UIManager>.Instance.OpenUI(UIType.Teacher_ReportDetail, workToolModel.rows[int.Parse(a.name)].worksId, workToolModel.rows[int.Parse(a.name)].listId,"user");
+                Singleton<UIManager>.Instance.OpenUI(UIType.Teacher_ReportDetail, workToolModel.rows[int.Parse(row.name)].worksId, workToolModel.rows[int.Parse(row.name)].listId,"user");
             });
         }
     }
